@@ -1,0 +1,7 @@
+namespace Radiatori
+{
+    public interface ListaTipiRadiatoreResult
+    {
+        void setTipoRadiatoreResult(TipoUni10200 result);
+    }
+}

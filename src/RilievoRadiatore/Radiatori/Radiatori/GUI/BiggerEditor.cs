@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace Radiatori
+{
+    public class BiggerEditor : Editor
+    {
+    }
+}

@@ -1,0 +1,115 @@
+using System;
+using Android.Hardware;
+using Plugin.CurrentActivity;
+using Xamarin.Forms;
+
+namespace Radiatori
+{
+	public partial class EditEdificio : MyContentPage
+	{
+		public Condominio condominio { get; set; }
+		public Edificio edificio { get; set; }
+		public string nome { get; set; }
+
+		public EditEdificio(Condominio condominio, Edificio edificio)
+		{
+			this.condominio = condominio;
+			this.edificio = edificio;
+
+			this.nome = edificio.nome;
+
+
+			BindingContext = this;
+
+			InitializeComponent();
+
+			listView.ItemsSource = edificio.appartamenti;
+
+
+			headerLayout.BindingContext = this;
+
+			newToolbarItem.Command = new Command(() =>
+			{
+
+				creaAppartamento();
+
+			});
+
+			deleteToolbarItem.Command = new Command(() =>
+			{
+
+				deleteEdificio();
+
+			});
+
+			nomeFileEntry.TextChanged += NomeChanged;
+		}
+
+
+		void creaAppartamento()
+		{
+			NuovoAppartamento c = new NuovoAppartamento(condominio, edificio);
+			NavigationPage n = new NavigationPage(c);
+			c.parentNavigation = this.Navigation;
+			this.Navigation.PushModalAsync(n);
+		}
+
+		private async void deleteEdificio()
+		{
+			string a = await DisplayActionSheet("Sei sicuro ?", "Annulla", "Elimina", null);
+
+			if (a != null && a.Equals("Elimina"))
+			{
+				edificio.elimina(condominio);
+				await Navigation.PopAsync();
+			}
+		}
+
+
+		public void OnItemSelected(object sender, SelectedItemChangedEventArgs e)
+		{
+			if (e.SelectedItem == null)
+			{ return; }
+
+			Appartamento appartamento = (Appartamento)e.SelectedItem;
+			((ListView)sender).SelectedItem = null;
+
+			EditAppartamento c = new EditAppartamento(condominio, edificio, appartamento);
+			c.condominio = condominio;
+			this.Navigation.PushAsync(c);
+		}
+
+		public async void OnDelete(object sender, EventArgs e)
+		{
+			Appartamento appartamento = (Appartamento)((MenuItem)sender).BindingContext;
+
+			string a = await DisplayActionSheet("Sei sicuro?", "Annulla", "Elimina", null);
+
+			if (a != null && a.Equals("Elimina"))
+			{
+				appartamento.elimina(condominio, edificio);
+			}
+		}
+
+		void OnDuplicate(object sender, EventArgs e)
+		{
+			Appartamento appartamento = (Appartamento)((MenuItem)sender).BindingContext;
+			appartamento.duplica(condominio, edificio);
+		}
+
+
+		void NomeChanged(object sender, TextChangedEventArgs e)
+		{
+			try
+			{
+				edificio.rename(condominio, nome);
+			}
+			catch (RadiatoriException ee)
+			{
+				this.DisplayAlert("", ee.Message, "OK");
+			}
+		}
+
+
+	}
+}

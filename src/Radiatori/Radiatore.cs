@@ -319,7 +319,7 @@ namespace Radiatori
         /// <param name="appartamento">The appartment where the radiatore is</param>
         public void duplica(Condominio condominio, Appartamento appartamento)
         {
-            Radiatore r = (Radiatore)duplica(appartamento.radiatori);
+            Radiatore r = (Radiatore)duplica<Radiatore>(appartamento.radiatori);
             if (r.foto != null)
             {
                 r.foto.Clear();

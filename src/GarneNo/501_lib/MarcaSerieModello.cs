@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using RilievoRadiatori.Core.Utils;
 using RilievoRadiatori.Core;
-using RilievoRadiatori.Core.SQLite;
 using Xamarin.Forms;
 using Radiatori;
 

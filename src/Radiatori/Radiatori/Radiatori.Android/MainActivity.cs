@@ -1,10 +1,7 @@
 using Android.App;
 using Android.Content.PM; 
 using Android.OS;
-using Android.Views;
-using Android.Webkit;
 
-using Plugin.CurrentActivity;
 
 namespace Radiatori.Droid
 {

@@ -83,7 +83,7 @@ public class Edificio : NamedObject
 	}
 	public void duplica(Condominio condominio)
 	{
-		Edificio clone = (Edificio)this.duplica(condominio.edifici);
+		Edificio clone = (Edificio)this.duplica<Edificio>(condominio.edifici);
 		condominio.edifici.Add(clone);
 		condominio.sync();
 	}

@@ -1,8 +1,6 @@
 using System;
 
-using Android.Hardware;
 
-using Plugin.CurrentActivity;
 
 using Xamarin.Forms;
 

@@ -1,6 +1,4 @@
 using System;
-using Android.Hardware;
-using Plugin.CurrentActivity;
 using Xamarin.Forms;
 
 namespace Radiatori

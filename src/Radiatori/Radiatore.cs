@@ -70,7 +70,7 @@ namespace Radiatori
         public TestaTermostatica testaTermostatica { get; set; }
         public Ripartitore ripartitore { get; set; }
 
-        public List<string> foto { get; set; }
+        public List<string> foto { get; set; } = new List<string>();
         public string note { get; set; }
 
         [Newtonsoft.Json.JsonIgnore]
@@ -442,7 +442,7 @@ namespace Radiatori
             if (foto != null && foto.Count > 0)
             {
                 int count = 1;
-                if (modalitaEsportazione == Condominio.tipoEsportazione.tutte)
+                if (modalitaEsportazione == Condominio.tipoEsportazione.ec710v3)
                 {
                     count = foto.Count;
                 }

@@ -26,8 +26,8 @@ namespace Radiatori
 
             switch (radiatore.testaTermostatica.tipoMontaggioTestaTermostatica)
             {
-                case TestaTermostatica.TipiMontaggioTestaTermostatica.MultidirezionaleLatoRadiatore:
-                case TestaTermostatica.TipiMontaggioTestaTermostatica.MultidirezionaleLatoValvola:
+                case TestaTermostatica.TipiMontaggioTestaTermostatica.ConSensoreAdistanza:
+                case TestaTermostatica.TipiMontaggioTestaTermostatica.ConComandoADistanza:
                     break;
                         
                 default:
@@ -68,8 +68,8 @@ namespace Radiatori
                 
                     switch (tipoMontaggio)
                     {
-                        case TestaTermostatica.TipiMontaggioTestaTermostatica.MultidirezionaleLatoRadiatore:
-                        case TestaTermostatica.TipiMontaggioTestaTermostatica.MultidirezionaleLatoValvola:
+                        case TestaTermostatica.TipiMontaggioTestaTermostatica.ConSensoreAdistanza:
+                        case TestaTermostatica.TipiMontaggioTestaTermostatica.ConComandoADistanza:
                         
                             containerEntry.Children.Add(secondaryGridEntry);
                         
@@ -107,8 +107,8 @@ namespace Radiatori
         {
             switch (radiatore.testaTermostatica.tipoMontaggioTestaTermostatica)
             {
-                case TestaTermostatica.TipiMontaggioTestaTermostatica.MultidirezionaleLatoRadiatore:
-                case TestaTermostatica.TipiMontaggioTestaTermostatica.MultidirezionaleLatoValvola:
+                case TestaTermostatica.TipiMontaggioTestaTermostatica.ConSensoreAdistanza:
+                case TestaTermostatica.TipiMontaggioTestaTermostatica.ConComandoADistanza:
                     break;
                         
                 default:

@@ -70,7 +70,7 @@ namespace Android
 					output.WriteLine("> " + line);
 					if (line == "quit")
 						break;
-					if (!Do(ui, output, () => Command(line, output)))
+					if (!Do(ui, output, () => Execute(line)))
 						return 1;
 				}
 				return 0;
@@ -90,6 +90,9 @@ namespace Android
 					output.WriteLine(row.Text);
 				output.WriteLine();
 				return true;
+			} catch (Fail f) {
+				output.WriteLine("error: " + f.Message);
+				return true;
 			} catch (Exception e) {
 				while (e is TargetInvocationException && e.InnerException != null)
 					e = e.InnerException;
@@ -101,16 +104,6 @@ namespace Android
 		class Fail : Exception
 		{
 			public Fail(string m) : base(m) { }
-		}
-
-		static Task Command(string line, TextWriter output)
-		{
-			try {
-				return Execute(line);
-			} catch (Fail f) {
-				output.WriteLine("error: " + f.Message);
-				return null;
-			}
 		}
 
 		static Task Execute(string line)
@@ -259,7 +252,7 @@ namespace Android
 			if (pages.LastOrDefault() is ContentPage cp)
 				Walk(cp.Content, rows);
 			foreach (var d in DeviceDialogs.Open) {
-				rows.Add(new Row { Text = "dialog: " + d.Title + (string.IsNullOrEmpty(d.Message) ? "" : " | " + OneLine(d.Message)) });
+				rows.Add(new Row { Text = "dialog: " + string.Join(" | ", new[] { d.Title, d.Message }.Where(t => !string.IsNullOrEmpty(t)).Select(OneLine)) });
 				rows.Add(new Row { Text = "answers: " + string.Join(" | ", Choices(d)) + (d.FreeText ? " (or any text)" : "") });
 			}
 			return rows;

@@ -1,7 +1,8 @@
--- EC library (read-only asset): build with
+-- Libreria EC (asset in sola lettura); ECLibrary.db si ricostruisce da qui con:
 -- python3 -c "import sqlite3; sqlite3.connect('ECLibrary.db').executescript(open('ECLibrary.sql').read())"
 -- Tipologia: 0 dritta, 1 a squadra, 2 a doppia squadra; Posizione: 0 a sinistra, 1 a destra; 9 = qualsiasi.
--- Impiego: bit 1 = radiatori (le altre pagine non compaiono). Le ditte che iniziano con "-" non compaiono.
+-- L'app elenca solo le pagine 1500 con Impiego & 1 e tralascia le ditte il cui nome inizia con "-".
+PRAGMA page_size = 512;
 CREATE TABLE DITTE0 (Codice INTEGER PRIMARY KEY, Ditta TEXT, Indirizzo TEXT, CAP TEXT, Comune TEXT, Provincia TEXT, Telefono TEXT, Fax TEXT, Internet TEXT, email TEXT, Note TEXT, PathFileIMG TEXT, Ordine INTEGER);
 CREATE TABLE PAGINE700 (Pagina INTEGER PRIMARY KEY, IDMarca INTEGER, Modello TEXT, Materiale TEXT, Tipo TEXT, UltimoAggiornamento TEXT, PathFileIMG TEXT, Scheda TEXT, Impiego INTEGER);
 CREATE TABLE DATI701 (Pagina INTEGER, Codice INTEGER, Tipo TEXT, Altezza REAL, Interasse REAL, Larghezza REAL, Profondita REAL, Filettatura TEXT, Qn_UNI REAL, Esp_N REAL, Contenuto REAL, Massa REAL, Note TEXT, Certificazione TEXT, PathFileIMG TEXT, FuoriProduzione INTEGER, Ambienti INTEGER, Serie TEXT, Scheda TEXT, Costo TEXT, DT TEXT, Descrizione TEXT, AltroAmbiente TEXT, Nome TEXT);

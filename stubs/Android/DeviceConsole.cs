@@ -252,7 +252,7 @@ namespace Android
 			if (pages.LastOrDefault() is ContentPage cp)
 				Walk(cp.Content, rows);
 			foreach (var d in DeviceDialogs.Open) {
-				rows.Add(new Row { Text = "dialog: " + string.Join(" | ", new[] { d.Title, d.Message }.Where(t => !string.IsNullOrEmpty(t)).Select(OneLine)) });
+				rows.Add(new Row { Text = ("dialog: " + string.Join(" | ", new[] { d.Title, d.Message }.Where(t => !string.IsNullOrEmpty(t)).Select(OneLine))).TrimEnd() });
 				rows.Add(new Row { Text = "answers: " + string.Join(" | ", Choices(d)) + (d.FreeText ? " (or any text)" : "") });
 			}
 			return rows;

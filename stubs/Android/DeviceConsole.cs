@@ -37,10 +37,17 @@ namespace Android
 
 			public override SynchronizationContext CreateCopy() => this;
 
-			// Runs posted work until nothing has been posted for a while (timers such as Task.Delay(100) post back later).
+			int running;
+
+			public override void OperationStarted() => Interlocked.Increment(ref running);
+
+			public override void OperationCompleted() => Interlocked.Decrement(ref running);
+
+			// Runs posted work until the app is idle: no async work still running (it posts back later, e.g. after a
+			// Task.Delay(100)) but what waits for the user to answer a dialog.
 			public void Settle()
 			{
-				while (queue.TryTake(out var w, 200))
+				while (queue.TryTake(out var w, running > 0 && DeviceDialogs.Open.Count == 0 ? 10000 : 50))
 					w.d(w.s);
 			}
 		}

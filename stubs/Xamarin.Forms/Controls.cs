@@ -77,7 +77,19 @@ namespace Xamarin.Forms
 
 	public class Image : View
 	{
-		public ImageSource Source { get; set; }
+		ImageSource source;
+
+		// As the phone's renderer does, a picture given as a stream is read once and its stream closed.
+		public ImageSource Source
+		{
+			get => source;
+			set
+			{
+				source = value;
+				if (value is StreamImageSource s)
+					s.Stream().Dispose();
+			}
+		}
 		public Aspect Aspect { get; set; }
 	}
 

@@ -1,0 +1,148 @@
+using System.IO;
+using System.Linq;
+using ICSharpCode.SharpZipLib.Zip;
+using MimeKit;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Radiatori.Tests
+{
+	static class Survey
+	{
+		// A condominio with edificio "Scala A", appartamento "Int 1" and radiatore "CUCINA" holding the photo "p.jpg".
+		public static Condominio WithPhoto(string nome)
+		{
+			var c = new Condominio(nome, true);
+			var r = new Radiatore(c, new Appartamento(c, new Edificio(c, "Scala A"), "Int 1"), "CUCINA");
+			using (var s = Phone.Storage.OpenFile("p.jpg", FileMode.Create))
+				s.Write(new byte[] { 1, 2, 3 });
+			r.foto.Add("p.jpg");
+			c.sync();
+			return c;
+		}
+
+		public static JObject Saved(string nome)
+		{
+			using (var reader = new StreamReader(Phone.Storage.OpenFile(nome + ".json", FileMode.Open, FileAccess.Read)))
+				return JObject.Parse(reader.ReadToEnd());
+		}
+
+		public static JToken Radiatori(string nome) => Saved(nome)["edifici"][0]["appartamenti"][0]["radiatori"];
+	}
+
+	public class CondominioJobTests
+	{
+		[Fact]
+		public void NewCondominioIsSavedWithItsAddressAndOpened()
+		{
+			Phone.Reset();
+			string screen = Phone.Last(Phone.Run("toolbar newToolbarItem", "type nomeFileEntry Via Roma 1", "type indirizzoEntry Via Roma",
+				"type civicoEntry 1", "type comuneEntry Torino", "type provinciaEntry TO", "type capEntry 10100", "toolbar saveToolbarItem"));
+			Assert.Contains("=== Condominio ===", screen);
+			Assert.Contains("nomeFileEntry = Via Roma 1", screen);
+			JObject saved = Survey.Saved("Via Roma 1");
+			Assert.Equal(new[] { "Via Roma", "1", "Torino", "TO", "10100" },
+				new[] { "indirizzo", "civico", "comune", "provincia", "cap" }.Select(k => (string)saved[k]));
+		}
+
+		[Fact]
+		public void EditedAddressIsSavedAndRenameMovesTheFile()
+		{
+			Phone.Reset();
+			new Condominio("A", true);
+			Phone.Run("item 1", "type indirizzoEntry Via Po", "type capEntry 10123", "type nomeFileEntry B");
+			Assert.False(Phone.Storage.FileExists("A.json"));
+			JObject saved = Survey.Saved("B");
+			Assert.Equal("Via Po", (string)saved["indirizzo"]);
+			Assert.Equal("10123", (string)saved["cap"]);
+		}
+
+		[Fact]
+		public void DeleteFromTheListRemovesTheFileAndPhotos()
+		{
+			Phone.Reset();
+			Survey.WithPhoto("A");
+			string screen = Phone.Last(Phone.Run("menu 1 Elimina", "answer Elimina"));
+			Assert.DoesNotContain("1. A", screen);
+			Assert.Empty(Phone.Storage.GetFileNames());
+		}
+
+		[Fact]
+		public void DuplicateMakesANumberedCopyWithItsOwnPhotos()
+		{
+			Phone.Reset();
+			Survey.WithPhoto("A");
+			string screen = Phone.Last(Phone.Run("menu 1 Duplica"));
+			Assert.Contains(". A 2", screen);
+			string copia = (string)Survey.Radiatori("A 2")[0]["foto"][0];
+			Assert.NotEqual("p.jpg", copia);
+			Assert.True(Phone.Storage.FileExists(copia));
+			Assert.Equal("p.jpg", (string)Survey.Radiatori("A")[0]["foto"][0]);
+		}
+
+		[Fact]
+		public void SettingsSurviveARestart()
+		{
+			Phone.Reset();
+			new Condominio("A", true);
+			Phone.Run("item 1", "toolbar settingsToolbarItem", "tap duplicaFotoEntry", "tap salvaFotoEntry",
+				"tap tipoRilievoEntry", "answer rilievo di verifica", "tap esportazioneEntry", "answer EC710 versione 2");
+			Condominio.loadCondomini();
+			string screen = Phone.Last(Phone.Run("item 1", "toolbar settingsToolbarItem"));
+			Assert.DoesNotContain("checkboxUnchecked", screen);
+			Assert.Contains("[tipoRilievoEntry] rilievo di verifica", screen);
+			Assert.Contains("[esportazioneEntry] EC710 versione 2", screen);
+		}
+
+		[Fact]
+		public void NewRadiatorTakesTheDefaultRadiatorsValues()
+		{
+			Phone.Reset();
+			var c = new Condominio("A", true);
+			new Appartamento(c, new Edificio(c, "Scala A"), "Int 1");
+			Phone.Run("item 1", "toolbar defaultToolbarItem", "type materialeEntry Acciaio", "type numElementiEntry 12", "type altezzaEntry 600",
+				"back", "item 1", "item 1", "toolbar newToolbarItem", "type nomeEntry SALA", "toolbar saveToolbarItem");
+			JToken sala = Survey.Radiatori("A")[0];
+			Assert.Equal("SALA", (string)sala["nome"]);
+			Assert.Equal("Acciaio", (string)sala["materiale"]);
+			Assert.Equal(12, (int)sala["numElementi"]);
+			Assert.Equal(600, (int)sala["altezza"]);
+		}
+
+		[Fact]
+		public void SendMimevoWithImagesMailsTheM10()
+		{
+			Phone.Reset();
+			Survey.WithPhoto("Via Roma 1");
+			// the user looks at the radiator's photo, then sends
+			Phone.Run("item 1", "item 1", "item 1", "item 1", "tab Foto", "back", "back", "back",
+				"toolbar sendToolbarItem", "answer MIMEVO", "answer SI");
+			var mail = MimeMessage.Load(Directory.GetFiles(Phone.Outbox, "*.eml").Single());
+			var m10 = (MimePart)mail.Attachments.Single();
+			Assert.Equal("ViaRoma1.M10", m10.FileName);
+			var bytes = new MemoryStream();
+			m10.Content.DecodeTo(bytes);
+			var zip = new ZipFile(new MemoryStream(bytes.ToArray()));
+			Assert.NotNull(zip.GetEntry("DatiCondominio.json"));
+			Assert.NotNull(zip.GetEntry("p.jpg"));
+		}
+
+		[Fact]
+		public void ImportAnM10FromTheSdcardBringsTheCondominioBack()
+		{
+			Phone.Reset();
+			Condominio c = Survey.WithPhoto("A");
+			c.streamForEmail(false, true, out string m10, out _, out _);
+			using (var s = Phone.Storage.OpenFile(m10, FileMode.Open))
+			using (var f = File.Create(Path.Combine(Phone.Sdcard, m10)))
+				s.CopyTo(f);
+			Phone.Storage.DeleteFile(m10);
+			c.elimina();
+			string screen = Phone.Last(Phone.Run("toolbar importToolbarItem", "item 1"));
+			Assert.Contains("=== Condomini ===", screen);
+			Assert.Contains("1. A", screen);
+			Assert.Equal("CUCINA", (string)Survey.Radiatori("A")[0]["nome"]);
+			Assert.True(Phone.Storage.FileExists("p.jpg"));
+		}
+	}
+}

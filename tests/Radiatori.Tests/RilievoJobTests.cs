@@ -1,0 +1,79 @@
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using SkiaSharp;
+using Xunit;
+
+namespace Radiatori.Tests
+{
+	public class RilievoJobTests
+	{
+		[Fact]
+		public void NewEdificioIsSavedAndRenamed()
+		{
+			Phone.Reset();
+			new Condominio("A", true);
+			string screen = Phone.Last(Phone.Run("item 1", "toolbar newToolbarItem", "type nomeFileEntry Scala A", "toolbar saveToolbarItem",
+				"type nomeFileEntry Scala B"));
+			Assert.Contains("=== Edificio ===", screen);
+			var edifici = (JArray)Survey.Saved("A")["edifici"];
+			Assert.Equal("Scala B", (string)Assert.Single(edifici)["nome"]);
+		}
+
+		[Fact]
+		public void NewAppartamentoIsSavedWithItsFieldsAndDate()
+		{
+			Phone.Reset();
+			var c = new Condominio("A", true);
+			new Edificio(c, "Scala A");
+			string screen = Phone.Last(Phone.Run("item 1", "item 1", "toolbar newToolbarItem", "type nomeFileEntry Int 1", "type scalaEntry B",
+				"type pianoEntry 2", "type occupanteEntry Rossi", "type telefonoEntry 011123", "type dataEntry 2024-03-05", "toolbar saveToolbarItem"));
+			Assert.Contains("=== Appartamento ===", screen);
+			Assert.Contains("dataEntry = 2024-03-05", screen);
+			JToken a = Survey.Saved("A")["edifici"][0]["appartamenti"][0];
+			Assert.Equal(new[] { "Int 1", "B", "2", "Rossi", "011123" },
+				new[] { (string)a["nome"], (string)a["scala"], (string)a["piano"], (string)a["occupante"], (string)a["telefono"] });
+			Assert.Equal(new System.DateTime(2024, 3, 5), ((System.DateTime)a["dataRilievo"]).Date);
+		}
+
+		[Fact]
+		public void NewRadiatoreNamedFromTheListThenDuplicatedWithItsPhotos()
+		{
+			Phone.Reset();
+			Condominio c = Survey.WithPhoto("A");
+			c.duplicaFotoRadiatore = true;
+			c.sync();
+			Phone.Run("item 1", "item 1", "item 1", "toolbar newToolbarItem", "tap Nomi", "item 3", "type larghezzaEntry 600",
+				"toolbar saveToolbarItem", "back", "menu 1 Duplica");
+			JToken radiatori = Survey.Radiatori("A");
+			Assert.Equal(new[] { "CUCINA", "BAGNO", "CUCINA 2" }, radiatori.Select(r => (string)r["nome"]));
+			Assert.Equal(600, (int)radiatori[1]["larghezza"]);
+			string copia = (string)radiatori[2]["foto"][0];
+			Assert.NotEqual("p.jpg", copia);
+			Assert.True(Phone.Storage.FileExists(copia));
+		}
+
+		[Fact]
+		public void EditRadiatoreSavesFieldBrandAndCameraPhoto()
+		{
+			Phone.Reset();
+			var c = new Condominio("A", true);
+			new Radiatore(c, new Appartamento(c, new Edificio(c, "Scala A"), "Int 1"), "BAGNO").tipoPotenzaRadiatore = Radiatore.TipoPotenzaRadiatore.MetodoUNIEN4422;
+			c.sync();
+			string lens = Path.Combine(Phone.Dir, "lens.jpg");
+			using (var bitmap = new SKBitmap(1000, 600))
+			{
+				bitmap.Erase(SKColors.Red);
+				File.WriteAllBytes(lens, bitmap.Encode(SKEncodedImageFormat.Jpeg, 80).ToArray());
+			}
+			string screen = Phone.Last(Phone.Run("item 1", "item 1", "item 1", "item 1", "type materialeEntry Ghisa", "tap Marche", "item 1",
+				"tab Foto", "tap Aggiungi foto", "answer Scatta una foto", "answer " + lens, "tap nextButtonEntry"));
+			Assert.Contains("*Note*", screen);
+			JToken r = Survey.Radiatori("A")[0];
+			Assert.Equal("Ghisa", (string)r["materiale"]);
+			Assert.Equal("Fondital", (string)r["marca"]["descrizione"]);
+			string foto = Directory.GetFiles(Phone.Dir, (string)Assert.Single(r["foto"]), SearchOption.AllDirectories)[0];
+			Assert.Equal(800, SKBitmap.DecodeBounds(foto).Width);
+		}
+	}
+}

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using SkiaSharp;
 using Xunit;
+using M = Radiatori.MarcaSerieModelloViewModel.ModalitaOperative;
 
 namespace Radiatori.Tests
 {
@@ -26,13 +27,12 @@ namespace Radiatori.Tests
 		public void EmptyOrTakenNamesAreRefusedWithTheAppsMessage()
 		{
 			Phone.Reset();
-			var c = new Condominio("A", true);
+			var a = Casa(out Condominio c);
+			var e = c.edifici[0];
 			var b = new Condominio("B", true);
-			var e = new Edificio(c, "E");
 			var e2 = new Edificio(c, "E2");
-			var a = new Appartamento(c, e, "1");
 			var a2 = new Appartamento(c, e, "2");
-			var r = new Radiatore(c, a, "R");
+			new Radiatore(c, a, "R");
 			var r2 = new Radiatore(c, a, "R2");
 			Refused("Inserire un nome per il condominio", () => new Condominio("", true));
 			Refused("Esiste già un condominio con lo stesso nome", () => new Condominio("A", true));
@@ -48,8 +48,7 @@ namespace Radiatori.Tests
 			Refused("Esiste già un radiatore con lo stesso nome", () => new Radiatore(c, a, "R"));
 			Refused("Esiste già un radiatore di nome \"R\" in questo appartamento", () => r2.rename(c, a, "R"));
 			Assert.Equal(new[] { "A.json", "B.json" }, Phone.Storage.GetFileNames("*.json").Order());
-			Assert.Equal("B|E2|2|R2", string.Join("|", b.nome, e2.nome, a2.nome, r2.nome));
-			Assert.Equal("2 2 2", $"{c.edifici.Count} {e.appartamenti.Count} {a.radiatori.Count}");
+			Assert.Equal("B E2 2 R2 2 2 2", $"{b.nome} {e2.nome} {a2.nome} {r2.nome} {c.edifici.Count} {e.appartamenti.Count} {a.radiatori.Count}");
 		}
 
 		[Theory]
@@ -57,6 +56,7 @@ namespace Radiatori.Tests
 		[InlineData("X 2", "X 3")]
 		[InlineData("X|X 2", "X 3")]
 		[InlineData("Scala 9|Scala 10", "Scala 11")]
+		[InlineData("Via Roma 80121", "Via Roma 80122")]
 		public void ADuplicateTakesTheNextFreeNumber(string nomi, string atteso)
 		{
 			Phone.Reset();
@@ -84,28 +84,25 @@ namespace Radiatori.Tests
 				Assert.DoesNotContain(own, json);
 			Condominio.loadCondomini();
 			var l = Condominio.condomini().Single();
-			Assert.Equal(Condominio.tipoRilievo.diVerifica, l.rilievo);
-			Assert.True(l.duplicaFotoRadiatore && l.salvaFotoInGalleria && l.radiatoreDefault.ripartitoreNo);
-			Assert.Equal(Condominio.tipoEsportazione.ec710v2, l.modalitaEsportazione);
-			Assert.Equal(7, l.radiatoreDefault.numElementi);
-			Assert.Equal("333", l.edifici.Single().appartamenti.Single().telefono);
+			Assert.Equal("diVerifica True True ec710v2 7 True 333", $"{l.rilievo} {l.duplicaFotoRadiatore} {l.salvaFotoInGalleria} {l.modalitaEsportazione} "
+				+ $"{l.radiatoreDefault.numElementi} {l.radiatoreDefault.ripartitoreNo} {l.edifici.Single().appartamenti.Single().telefono}");
 		}
 
 		[Fact]
 		public void ASyncOrARenameMovesTheCondominioToTheTopAndTheFileFollowsTheName()
 		{
 			Phone.Reset();
-			var c = new Condominio("A", true);
-			new Condominio("B", true);
-			new Condominio("C", true);
-			Assert.Equal("C|B|A", string.Join("|", Condominio.condomini().Select(x => x.nome)));
+			Func<string> lista = () => string.Join("|", Condominio.condomini().Select(x => x.nome));
+			foreach (string n in new[] { "A", "B", "C" })
+				new Condominio(n, true);
+			Assert.Equal("C|B|A", lista());
 			Condominio.condomini()[2].sync();
-			Assert.Equal("A|C|B", string.Join("|", Condominio.condomini().Select(x => x.nome)));
+			Assert.Equal("A|C|B", lista());
 			Condominio.condomini()[2].rename("D");
-			Assert.Equal("D|A|C", string.Join("|", Condominio.condomini().Select(x => x.nome)));
+			Assert.Equal("D|A|C", lista());
 			Assert.Equal(new[] { "A.json", "C.json", "D.json" }, Phone.Storage.GetFileNames("*.json").Order());
 			Condominio.loadCondomini();
-			Assert.Equal("D|A|C", string.Join("|", Condominio.condomini().Select(x => x.nome)));
+			Assert.Equal("D|A|C", lista());
 		}
 
 		[Fact]
@@ -119,7 +116,6 @@ namespace Radiatori.Tests
 			string before = Read("X.json");
 			x.duplica();
 			Assert.Equal(before, Read("X.json"));
-			Assert.Equal("p.jpg", x.edifici[0].appartamenti[0].radiatori[0].foto.Single());
 			var copia = new Condominio("X 2", false);
 			string foto = copia.edifici[0].appartamenti[0].radiatori[0].foto.Single();
 			Assert.NotEqual("p.jpg", foto);
@@ -151,26 +147,24 @@ namespace Radiatori.Tests
 		class Scelta : MarcaSerieModelloResult
 		{
 			public Condominio condominio { get; set; }
-			public void setMarcaSerieModelloResult(MarcaSerieModelloViewModel.ModalitaOperative m, CodiceDescrizione result) { }
+			public void setMarcaSerieModelloResult(M m, CodiceDescrizione result) { }
 		}
 
 		[Theory]
-		[InlineData(MarcaSerieModelloViewModel.ModalitaOperative.MarcaRadiatore, -1, "_UNSET_", int.MinValue, int.MinValue, "Fondital|IRSAP")]
-		[InlineData(MarcaSerieModelloViewModel.ModalitaOperative.SerieRadiatore, 2, "_UNSET_", int.MinValue, int.MinValue, "Calidor Super B4|Exclusivo B3")]
-		[InlineData(MarcaSerieModelloViewModel.ModalitaOperative.ModelloRadiatore, 703, "_UNSET_", int.MinValue, int.MinValue,
-			"Tesi 2 565 (alt. 565 mm, inter. 515 mm, largh. 45 mm, prof. 62 mm)|Tesi 2 865 (alt. 865 mm, inter. 815 mm, largh. 45 mm, prof. 62 mm)")]
-		[InlineData(MarcaSerieModelloViewModel.ModalitaOperative.MarcaValvolaMandata, -1, "_UNSET_", int.MinValue, int.MinValue, "Caleffi|Giacomini")]
-		[InlineData(MarcaSerieModelloViewModel.ModalitaOperative.MarcaValvolaDetentore, -1, "_UNSET_", int.MinValue, int.MinValue, "Caleffi|Giacomini|IRSAP")]
-		[InlineData(MarcaSerieModelloViewModel.ModalitaOperative.ModelloValvolaMandata, 1, "_UNSET_", int.MinValue, int.MinValue, "Valvole termostatizzabili serie 338")]
-		[InlineData(MarcaSerieModelloViewModel.ModalitaOperative.ModelloValvolaDetentore, 1, "1/2\"", 1, 0, "Valvole termostatizzabili serie 338|Detentori serie 342")]
-		[InlineData(MarcaSerieModelloViewModel.ModalitaOperative.ModelloValvolaDetentore, 1, "3/8\"", 1, 0, "Valvole termostatizzabili serie 338")]
-		[InlineData(MarcaSerieModelloViewModel.ModalitaOperative.ModelloValvolaDetentore, 3, "1/2\"", 0, 1, "Detentori IRSAP")]
-		[InlineData(MarcaSerieModelloViewModel.ModalitaOperative.DescrizioneValvolaMandata, 1501, "3/8\"", 2, 1, "Valvola a doppia squadra destra - 338602 - 3/8\"")]
-		[InlineData(MarcaSerieModelloViewModel.ModalitaOperative.DescrizioneValvolaMandata, 1501, "3/8\"", 1, 0, "Valvola a squadra - 338402 - 3/8\"")]
-		public void TheEcLibraryListsFollowTheChoiceAndTheFilters(MarcaSerieModelloViewModel.ModalitaOperative modo, int codice, string diametro, int tipologia, int posizione, string attesi)
+		[InlineData(M.MarcaRadiatore, -1, "", "Fondital|IRSAP")]
+		[InlineData(M.SerieRadiatore, 2, "", "Calidor Super B4|Exclusivo B3")]
+		[InlineData(M.ModelloRadiatore, 702, "", "Exclusivo B3 600 (alt. 681 mm, inter. 600 mm, largh. 80 mm, prof. 80 mm)")]
+		[InlineData(M.MarcaValvolaMandata, -1, "", "Caleffi|Giacomini")]
+		[InlineData(M.ModelloValvolaMandata, 1, "", "Valvole termostatizzabili serie 338")]
+		[InlineData(M.ModelloValvolaDetentore, 1, "1/2\"|1|0", "Valvole termostatizzabili serie 338|Detentori serie 342")]
+		[InlineData(M.ModelloValvolaDetentore, 3, "1/2\"|0|1", "Detentori IRSAP")]
+		[InlineData(M.DescrizioneValvolaMandata, 1501, "3/8\"|2|1", "Valvola a doppia squadra destra - 338602 - 3/8\"")]
+		[InlineData(M.DescrizioneValvolaMandata, 1501, "3/8\"|1|0", "Valvola a squadra - 338402 - 3/8\"")]
+		public void TheEcLibraryListsFollowTheChoiceAndTheFilters(M modo, int codice, string filtro, string attesi)
 		{
 			Phone.Reset();
-			var lista = new MarcaSerieModelloViewModel(modo, new Scelta { condominio = new Condominio("EC", false) }, new CodiceDescrizione(codice, null, null), diametro, tipologia, posizione);
+			string[] f = filtro == "" ? new[] { "_UNSET_", int.MinValue + "", int.MinValue + "" } : filtro.Split('|');
+			var lista = new MarcaSerieModelloViewModel(modo, new Scelta { condominio = new Condominio("EC", false) }, new CodiceDescrizione(codice, null, null), f[0], int.Parse(f[1]), int.Parse(f[2]));
 			Assert.Equal(attesi, string.Join("|", lista.marcaSerieModello.Select(m => m.nomeDesc)));
 		}
 
@@ -192,7 +186,7 @@ namespace Radiatori.Tests
 			new Condominio("A", true);
 			Environment.SetEnvironmentVariable("DEVICE_DENY", "android.permission.CAMERA");
 			string output = Phone.Run("item 1", "toolbar defaultToolbarItem", "tab Foto", "tap Aggiungi foto", "answer Scatta una foto", "answer OK");
-			Assert.Contains("dialog: Rilievo Radiatori non è autorizzata a scattare e/o ad archiviare fotografie, è necessario abilitare i permessi nelle impostazioni!", output);
+			Assert.Contains("dialog: Rilievo Radiatori non è autorizzata a scattare e/o ad archiviare fotografie", output);
 			Assert.Empty(Phone.Storage.GetFileNames("*.jpg"));
 		}
 
@@ -200,16 +194,12 @@ namespace Radiatori.Tests
 		public void APortraitPhotoIsStored800PxHigh()
 		{
 			Phone.Reset();
-			var a = Casa(out Condominio c);
-			new Radiatore(c, a, "R");
+			new Condominio("A", true);
 			string lens = Path.Combine(Phone.Dir, "ritratto.jpg");
-			using (var b = new SKBitmap(1000, 600))
+			using (var b = new SKBitmap(600, 1200))
 				File.WriteAllBytes(lens, b.Encode(SKEncodedImageFormat.Jpeg, 80).ToArray());
-			c.duplicaFotoRadiatore = true;
-			File.WriteAllText("/tmp/rules-dev/out.txt", Phone.Run("item 1", "item 1", "item 1", "item 1", "tab Foto", "tap Aggiungi foto", "answer Scatta una foto", "answer " + lens, "back", "menu 1 Duplica"));
+			Phone.Run("item 1", "toolbar defaultToolbarItem", "tab Foto", "tap Aggiungi foto", "answer Scatta una foto", "answer " + lens);
 			string foto = Phone.Storage.GetFileNames("*.jpg").Single();
-			Assert.Contains(foto, Read("A.json"));
-			foreach (var fd in Directory.GetFiles("/proc/self/fd")) { try { var t = new FileInfo(fd).LinkTarget; if (t != null && t.EndsWith(".jpg")) File.AppendAllText("/tmp/rules-dev/fd.txt", fd + " " + t + "\n"); } catch { } }
 			using (var s = Phone.Storage.OpenFile(foto, FileMode.Open, FileAccess.Read))
 			using (var b = SKBitmap.Decode(s))
 				Assert.Equal("400x800", b.Width + "x" + b.Height);

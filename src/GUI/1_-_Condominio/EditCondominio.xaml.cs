@@ -117,7 +117,7 @@ namespace Radiatori
                 string csvExportFileName, csvExportFilePath;
                 condominio.streamForEmail(isCsvExportFormat, images, out csvExportFilePath, out csvExportFileName, out isNeedingCleanup);
 
-                var stream = (IsolatedStorageFileStream)storage.OpenFile(csvExportFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
+                using var stream = (IsolatedStorageFileStream)storage.OpenFile(csvExportFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
                 Emailer.sendEmail((string[])null, to, subject, message1, stream, csvExportFilePath, csvExportFileName);
                 if (isNeedingCleanup)
                 {

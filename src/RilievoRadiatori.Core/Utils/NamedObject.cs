@@ -60,7 +60,7 @@ namespace Radiatori
                 }
                 else
                 {
-                    var nextVersion = (short.Parse(presumedVersion) + 1).ToString();
+                    var nextVersion = (long.Parse(presumedVersion) + 1).ToString();
                     newName = newName.Substring(0, newName.Length - presumedVersion.Length) + nextVersion;
                 }
 

@@ -135,11 +135,6 @@ namespace Xamarin.Forms
 				result = Convert.ToString(value, CultureInfo.InvariantCulture);
 				return true;
 			}
-			if (value is string file && type.IsAssignableFrom(typeof(FileImageSource)))
-			{
-				result = new FileImageSource { File = file };
-				return true;
-			}
 			try
 			{
 				result = t.IsEnum ? Enum.Parse(t, value.ToString()) : Convert.ChangeType(value, t, CultureInfo.InvariantCulture);

@@ -10,7 +10,6 @@ namespace Xamarin.Forms
 		public bool IsEnabled { get; set; } = true;
 		public double WidthRequest { get; set; } = -1;
 		public double HeightRequest { get; set; } = -1;
-		public Color BackgroundColor { get; set; } = Color.Default;
 
 		public bool Focus() => true;
 	}
@@ -19,7 +18,6 @@ namespace Xamarin.Forms
 	{
 		internal int row, column, rowSpan = 1, columnSpan = 1;
 
-		public LayoutOptions HorizontalOptions { get; set; } = LayoutOptions.Fill;
 		public LayoutOptions VerticalOptions { get; set; } = LayoutOptions.Fill;
 	}
 

@@ -15,17 +15,14 @@ namespace Xamarin.Forms
 		public double B { get; }
 		public double A { get; }
 
-		public static readonly Color Default = new Color(-1, -1, -1, -1);
-		public static readonly Color Transparent = new Color(1, 1, 1, 0);
 		public static readonly Color White = new Color(1, 1, 1, 1);
 		public static readonly Color Silver = FromHex("#C0C0C0");
 		public static readonly Color Black = new Color(0, 0, 0, 1);
 
-		// #RGB, #ARGB, #RRGGBB or #AARRGGBB, the # optional.
+		// #RRGGBB or #AARRGGBB, the # optional.
 		public static Color FromHex(string hex)
 		{
 			hex = hex.TrimStart('#');
-			if (hex.Length < 6) hex = string.Concat(hex.Select(c => new string(c, 2)));
 			if (hex.Length == 6) hex = "FF" + hex;
 			uint v = uint.Parse(hex, NumberStyles.HexNumber);
 			return new Color((v >> 16 & 255) / 255.0, (v >> 8 & 255) / 255.0, (v & 255) / 255.0, (v >> 24) / 255.0);
@@ -53,13 +50,8 @@ namespace Xamarin.Forms
 		public LayoutAlignment Alignment { get; }
 		public bool Expands { get; }
 
-		public static readonly LayoutOptions Start = new LayoutOptions(LayoutAlignment.Start, false);
 		public static readonly LayoutOptions Center = new LayoutOptions(LayoutAlignment.Center, false);
-		public static readonly LayoutOptions End = new LayoutOptions(LayoutAlignment.End, false);
 		public static readonly LayoutOptions Fill = new LayoutOptions(LayoutAlignment.Fill, false);
-		public static readonly LayoutOptions StartAndExpand = new LayoutOptions(LayoutAlignment.Start, true);
-		public static readonly LayoutOptions CenterAndExpand = new LayoutOptions(LayoutAlignment.Center, true);
-		public static readonly LayoutOptions EndAndExpand = new LayoutOptions(LayoutAlignment.End, true);
 		public static readonly LayoutOptions FillAndExpand = new LayoutOptions(LayoutAlignment.Fill, true);
 	}
 
@@ -67,7 +59,6 @@ namespace Xamarin.Forms
 
 	public struct GridLength
 	{
-		public GridLength(double value) : this(value, GridUnitType.Absolute) { }
 		public GridLength(double value, GridUnitType type) { Value = value; GridUnitType = type; }
 
 		public double Value { get; }
@@ -82,13 +73,9 @@ namespace Xamarin.Forms
 		public static Keyboard Default { get; } = new Keyboard();
 		public static Keyboard Numeric { get; } = new Keyboard();
 		public static Keyboard Telephone { get; } = new Keyboard();
-		public static Keyboard Email { get; } = new Keyboard();
-		public static Keyboard Text { get; } = new Keyboard();
-		public static Keyboard Chat { get; } = new Keyboard();
-		public static Keyboard Url { get; } = new Keyboard();
 	}
 
-	public enum Aspect { AspectFit, AspectFill, Fill }
+	public enum Aspect { AspectFit }
 
 	public struct Size
 	{

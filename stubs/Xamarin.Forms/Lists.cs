@@ -36,8 +36,6 @@ namespace Xamarin.Forms
 		public DataTemplate ItemTemplate { get; set; }
 		public DataTemplate GroupHeaderTemplate { get; set; }
 		public bool IsGroupingEnabled { get; set; }
-		public bool HasUnevenRows { get; set; }
-		public int RowHeight { get; set; } = -1;
 
 		public object SelectedItem
 		{
@@ -80,7 +78,6 @@ namespace Xamarin.Forms
 		readonly Func<object> load;
 
 		public DataTemplate(Func<object> loadTemplate) { load = loadTemplate; }
-		public DataTemplate(Type type) : this(() => Activator.CreateInstance(type)) { }
 
 		public object CreateContent() => load();
 	}
@@ -102,13 +99,11 @@ namespace Xamarin.Forms
 
 	public class ImageCell : TextCell
 	{
-		public ImageSource ImageSource { get; set; }
 	}
 
 	public class MenuItem : Element
 	{
 		public string Text { get; set; }
-		public FileImageSource Icon { get; set; }
 		public bool IsDestructive { get; set; }
 		public ICommand Command { get; set; }
 
@@ -126,6 +121,5 @@ namespace Xamarin.Forms
 	public class ToolbarItem : MenuItem
 	{
 		public ToolbarItemOrder Order { get; set; }
-		public int Priority { get; set; }
 	}
 }

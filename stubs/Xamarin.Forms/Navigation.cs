@@ -69,10 +69,9 @@ namespace Xamarin.Forms
 
 		internal void Push(Page page)
 		{
-			Page old = stack.LastOrDefault();
 			stack.Add(page);
 			page.Parent = this;
-			Switch(this, old, page);
+			Switch(this, page);
 		}
 
 		internal Page Pop()
@@ -80,7 +79,7 @@ namespace Xamarin.Forms
 			if (stack.Count < 2) return null;
 			Page page = CurrentPage;
 			stack.RemoveAt(stack.Count - 1);
-			Switch(this, page, CurrentPage);
+			Switch(this, CurrentPage);
 			page.Parent = null;
 			Popped?.Invoke(this, new NavigationEventArgs(page));
 			return page;
@@ -110,9 +109,7 @@ namespace Xamarin.Forms
 
 		internal void PushModal(Page page)
 		{
-			Page old = Top;
 			modal.Add(page);
-			old?.SendDisappearing();
 			page.SendAppearing();
 		}
 
@@ -121,7 +118,6 @@ namespace Xamarin.Forms
 			if (modal.Count == 0) return null;
 			Page page = Top;
 			modal.RemoveAt(modal.Count - 1);
-			page.SendDisappearing();
 			Top?.SendAppearing();
 			return page;
 		}

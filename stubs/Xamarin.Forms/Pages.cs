@@ -31,11 +31,7 @@ namespace Xamarin.Forms
 		public Task<string> DisplayActionSheet(string title, string cancel, string destruction, params string[] buttons) =>
 			DeviceDialogs.Ask(title, null, cancel, destruction, buttons);
 
-		public event EventHandler Appearing;
-		public event EventHandler Disappearing;
-
 		protected virtual void OnAppearing() { }
-		protected virtual void OnDisappearing() { }
 
 		// The page shown inside this one (a NavigationPage's top, a TabbedPage's current tab): it appears with it.
 		internal virtual Page Shown => null;
@@ -43,15 +39,7 @@ namespace Xamarin.Forms
 		public void SendAppearing()
 		{
 			OnAppearing();
-			Appearing?.Invoke(this, EventArgs.Empty);
 			Shown?.SendAppearing();
-		}
-
-		internal void SendDisappearing()
-		{
-			Shown?.SendDisappearing();
-			OnDisappearing();
-			Disappearing?.Invoke(this, EventArgs.Empty);
 		}
 
 		// Whether this page is on screen: the application's top page or shown by a page on screen.
@@ -69,12 +57,10 @@ namespace Xamarin.Forms
 			}
 		}
 
-		// Moves the screen from one page to another when the container is on screen.
-		internal static void Switch(Page container, Page from, Page to)
+		// The page a container switches to appears when the container is on screen.
+		internal static void Switch(Page container, Page to)
 		{
-			if (!container.OnScreen) return;
-			from?.SendDisappearing();
-			to?.SendAppearing();
+			if (container.OnScreen) to?.SendAppearing();
 		}
 	}
 
@@ -107,10 +93,9 @@ namespace Xamarin.Forms
 			set
 			{
 				if (current == value) return;
-				Page old = current;
 				current = value;
 				OnPropertyChanged();
-				Switch(this, old, value);
+				Switch(this, value);
 			}
 		}
 

@@ -34,7 +34,7 @@ namespace Plugin.Media
 	public class DeviceMedia
 	{
 		static readonly string[] imageExtensions = { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" };
-		static string Pictures => Path.Combine(Android.App.Application.Dir, "sdcard", "Pictures");
+		static string Pictures => Path.Combine(Android.OS.Environment.ExternalStorageDirectory.AbsolutePath, "Pictures");
 
 		public bool IsCameraAvailable => true;
 		public bool IsTakePhotoSupported => true;
@@ -69,7 +69,7 @@ namespace Plugin.Media
 		// The app gets its own copy, which it deletes once read.
 		static MediaFile CacheCopy(string path)
 		{
-			string copy = Path.Combine(Android.App.Application.Dir, "cache", Guid.NewGuid().ToString("N") + Path.GetExtension(path));
+			string copy = Path.Combine(Android.App.Application.Context.CacheDir.AbsolutePath, Guid.NewGuid().ToString("N") + Path.GetExtension(path));
 			File.Copy(path, copy);
 			return new MediaFile(copy);
 		}

@@ -21,11 +21,7 @@ namespace Radiatori.Tests
 			return c;
 		}
 
-		public static JObject Saved(string nome)
-		{
-			using (var reader = new StreamReader(Phone.Storage.OpenFile(nome + ".json", FileMode.Open, FileAccess.Read)))
-				return JObject.Parse(reader.ReadToEnd());
-		}
+		public static JObject Saved(string nome) => JObject.Parse(RulesTests.Read(nome + ".json"));
 
 		public static JToken Radiatori(string nome) => Saved(nome)["edifici"][0]["appartamenti"][0]["radiatori"];
 	}

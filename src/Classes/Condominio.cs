@@ -486,7 +486,10 @@ namespace Radiatori
             {
                 string ext = System.IO.Path.GetExtension(fileName);
                 System.DateTime date01Jan1970 = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
-                string timestamp = ((long)(System.DateTime.UtcNow - date01Jan1970).TotalMilliseconds).ToString() + ext;
+                long millis = (long)(System.DateTime.UtcNow - date01Jan1970).TotalMilliseconds;
+                string timestamp = millis.ToString() + ext;
+                while (storage.FileExists(timestamp))
+                    timestamp = (++millis).ToString() + ext;
 
                 storage.CopyFile(fileName, timestamp);
 

@@ -282,6 +282,7 @@ namespace Radiatori
         {
             if (newName.Length == 0)
                 throw new RadiatoriException("Inserire un nome per il radiatore");
+            if (appartamento!=null)
             foreach (Radiatore r in appartamento.radiatori)
             {
                 if (r != this && r.nome.Equals(newName))

@@ -67,13 +67,21 @@ namespace Radiatori.Tests
 		public void DuplicateMakesANumberedCopyWithItsOwnPhotos()
 		{
 			Phone.Reset();
-			Survey.WithPhoto("A");
+			Condominio c = Survey.WithPhoto("A");
+			string[] originali = { "p.jpg", "q.jpg", "r.jpg", "s.jpg" };
+			foreach (string f in originali.Skip(1))
+			{
+				using (var s = Phone.Storage.OpenFile(f, FileMode.Create))
+					s.Write(new byte[] { 1, 2, 3 });
+				c.edifici[0].appartamenti[0].radiatori[0].foto.Add(f);
+			}
+			c.sync();
 			string screen = Phone.Last(Phone.Run("menu 1 Duplica"));
 			Assert.Contains(". A 2", screen);
-			string copia = (string)Survey.Radiatori("A 2")[0]["foto"][0];
-			Assert.NotEqual("p.jpg", copia);
-			Assert.True(Phone.Storage.FileExists(copia));
-			Assert.Equal("p.jpg", (string)Survey.Radiatori("A")[0]["foto"][0]);
+			string[] copie = Survey.Radiatori("A 2")[0]["foto"].Select(f => (string)f).ToArray();
+			Assert.Equal(4, copie.Except(originali).Distinct().Count());
+			Assert.All(copie.Concat(originali), f => Assert.True(Phone.Storage.FileExists(f)));
+			Assert.Equal(originali, Survey.Radiatori("A")[0]["foto"].Select(f => (string)f));
 		}
 
 		[Fact]
@@ -96,13 +104,14 @@ namespace Radiatori.Tests
 			Phone.Reset();
 			var c = new Condominio("A", true);
 			new Appartamento(c, new Edificio(c, "Scala A"), "Int 1");
-			Phone.Run("item 1", "toolbar defaultToolbarItem", "type materialeEntry Acciaio", "type numElementiEntry 12", "type altezzaEntry 600",
+			Phone.Run("item 1", "toolbar defaultToolbarItem", "type nomeEntry Tipo", "type materialeEntry Acciaio", "type numElementiEntry 12", "type altezzaEntry 600",
 				"back", "item 1", "item 1", "toolbar newToolbarItem", "type nomeEntry SALA", "toolbar saveToolbarItem");
 			JToken sala = Survey.Radiatori("A")[0];
 			Assert.Equal("SALA", (string)sala["nome"]);
 			Assert.Equal("Acciaio", (string)sala["materiale"]);
 			Assert.Equal(12, (int)sala["numElementi"]);
 			Assert.Equal(600, (int)sala["altezza"]);
+			Assert.Equal("Tipo", (string)Survey.Saved("A")["radiatoreDefault"]["nome"]);
 		}
 
 		[Fact]

@@ -68,7 +68,7 @@ namespace Radiatori
                         MediaFile file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
                         {
                             Directory = condominio.nome,
-                            Name = appartamento.nome + "_" + radiatore.nome + "_" + currentDateMilliseconds,
+                            Name = (appartamento != null ? appartamento.nome + "_" : "") + radiatore.nome + "_" + currentDateMilliseconds,
                             SaveToAlbum = true
                         });
 

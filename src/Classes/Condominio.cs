@@ -78,6 +78,10 @@ namespace Radiatori
                 {
                     throw new RadiatoriException("Inserire un nome per il condominio");
                 }
+                if(nome.Contains("/"))
+                {
+                    throw new RadiatoriException("Il nome del condominio non può contenere il carattere \"/\"");
+                }
                 foreach (Condominio c in condomini())
                 {
                     if(c.nome.Equals(nome))
@@ -106,6 +110,10 @@ namespace Radiatori
             if (newName.Length == 0)
             {
                 throw new RadiatoriException("Inserire un nome per il condominio");
+            }
+            if (newName.Contains("/"))
+            {
+                throw new RadiatoriException("Il nome del condominio non può contenere il carattere \"/\"");
             }
 			foreach (Condominio c in condomini())
             {
@@ -247,26 +255,21 @@ namespace Radiatori
 			List<String> pics = new List<String>();
 			IsolatedStorageFile storage = IsolatedStorageFile.GetUserStoreForApplication();
 
-			addPictures(pics);
+			addPictures(pics, modalitaEsportazione);
 
-			int i = 0;
 			foreach (String s in pics)
 			{
-				if ((i == 0) || (modalitaEsportazione == Condominio.tipoEsportazione.ec710v3))
+				if (storage.FileExists(s))
 				{
-					if (storage.FileExists(s))
+					try
 					{
-						try
+						using (IsolatedStorageFileStream fileStream = new IsolatedStorageFileStream(s, System.IO.FileMode.Open, System.IO.FileAccess.Read, storage))
 						{
-							using (IsolatedStorageFileStream fileStream = new IsolatedStorageFileStream(s, System.IO.FileMode.Open, System.IO.FileAccess.Read, storage))
-							{
-                                size += fileStream.Length;
-							}
+                            size += fileStream.Length;
 						}
-						catch { }
 					}
+					catch { }
 				}
-				++i;
 			}
 			return size;
 		}

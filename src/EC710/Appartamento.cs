@@ -72,7 +72,8 @@ namespace Radiatori
 
         public void elimina(Condominio condominio, Edificio edificio)
         {
-            eliminaFoto();
+            edificio.appartamenti.Remove(this);
+            eliminaFoto(condominio);
             
             foreach (var item in radiatori)
             {
@@ -80,22 +81,20 @@ namespace Radiatori
                 item.foto = null;
             }
             radiatori.Clear();
-            edificio.appartamenti.Remove(this);
             condominio.sync();
         }
 
-        private void eliminaFoto()
+        private void eliminaFoto(Condominio condominio)
         {
             // Elenco foto associate a singoli radiatori
             List<string> pictures = new List<string>();
             addPictures(pictures);
 
-            IsolatedStorageFile isolatedStorageFile = IsolatedStorageFile.GetUserStoreForApplication();
             for (int i = 0; i < pictures.Count; i++)
             {
                 try
                 {
-                    isolatedStorageFile.DeleteFile(pictures[i]);
+                    condominio.eliminaFoto(pictures[i]);
                 }
                 catch (Exception ex)
                 {

@@ -299,6 +299,7 @@ namespace Radiatori
         /// <param name="appartamento">The appartment where the radiatore is</param>
         public void elimina(Condominio condominio, Appartamento appartamento)
         {
+            appartamento.radiatori.Remove(this);
             if (foto != null)
             {
                 for (int i = 0; i < foto.Count; i++)
@@ -309,7 +310,6 @@ namespace Radiatori
                 foto.Clear();
                 foto = null;
             }
-            appartamento.radiatori.Remove(this);
             condominio.sync();
         }
 

@@ -45,8 +45,8 @@ namespace Radiatori.Tests
 		}
 
 		[Theory]
-		[InlineData(Condominio.tipoEsportazione.ec710v3, "5", "p1.jpg p2.jpg", "[\"p1.jpg\",\"p2.jpg\"]", 2, "15", "333")]
-		[InlineData(Condominio.tipoEsportazione.ec710v2, "2", "p1.jpg", "\"p1.jpg\"", 1, "P", null)]
+		[InlineData(Condominio.tipoEsportazione.ec710v3, "9", "p1.jpg p2.jpg p3.jpg", "[\"p1.jpg\",\"p2.jpg\"]", 2, "15", "333")]
+		[InlineData(Condominio.tipoEsportazione.ec710v2, "6", "p1.jpg p3.jpg", "\"p1.jpg\"", 1, "P", null)]
 		public void MimevoFollowsTheEc710Version(Condominio.tipoEsportazione versione, string kb, string allegate, string foto, int tipologia, string uni, string telefono)
 		{
 			Phone.Reset();
@@ -56,11 +56,12 @@ namespace Radiatori.Tests
 			var r = new Radiatore(c, a, "R") { tipoUni10200 = new TipoUni10200ViewModel().TipiUni10200.First(t => t.codice == "15") };
 			r.valvolaMandata.tipologia = Valvola.Tipologie.aDoppiaSquadra;
 			r.detentore.tipologia = ValvolaDetentore.Tipologie.aDoppiaSquadra;
-			for (int i = 1; i <= 2; i++)
+			var r2 = new Radiatore(c, a, "R2");
+			for (int i = 1; i <= 3; i++)
 			{
 				using (var s = Phone.Storage.CreateFile("p" + i + ".jpg"))
 					s.Write(new byte[1024 * (i + 1)]);
-				r.foto.Add("p" + i + ".jpg");
+				(i < 3 ? r : r2).foto.Add("p" + i + ".jpg");
 			}
 			c.sync();
 			string output = Phone.Run("item 1", "toolbar sendToolbarItem", "answer MIMEVO", "answer SI");

@@ -34,6 +34,8 @@ namespace Radiatori.Tests
 			Assert.Equal(new[] { "Int 1", "B", "2", "Rossi", "011123" },
 				new[] { (string)a["nome"], (string)a["scala"], (string)a["piano"], (string)a["occupante"], (string)a["telefono"] });
 			Assert.Equal(new System.DateTime(2024, 3, 5), ((System.DateTime)a["dataRilievo"]).Date);
+			Phone.Run("item 1", "item 1", "menu 1 Duplica");
+			Assert.Equal("011123", (string)Survey.Saved("A")["edifici"][0]["appartamenti"][1]["telefono"]);
 		}
 
 		[Fact]
@@ -42,12 +44,15 @@ namespace Radiatori.Tests
 			Phone.Reset();
 			Condominio c = Survey.WithPhoto("A");
 			c.duplicaFotoRadiatore = true;
+			c.edifici[0].appartamenti[0].radiatori[0].ripartitorePresente = true;
+			c.edifici[0].appartamenti[0].radiatori[0].tubazioneRitornoBloccati = false;
 			c.sync();
 			Phone.Run("item 1", "item 1", "item 1", "toolbar newToolbarItem", "tap Nomi", "item 3", "type larghezzaEntry 600",
 				"toolbar saveToolbarItem", "back", "menu 1 Duplica");
 			JToken radiatori = Survey.Radiatori("A");
 			Assert.Equal(new[] { "CUCINA", "BAGNO", "CUCINA 2" }, radiatori.Select(r => (string)r["nome"]));
 			Assert.Equal(600, (int)radiatori[1]["larghezza"]);
+			Assert.Equal("True False", radiatori[2]["ripartitorePresente"] + " " + radiatori[2]["tubazioneRitornoBloccati"]);
 			string copia = (string)radiatori[2]["foto"][0];
 			Assert.NotEqual("p.jpg", copia);
 			Assert.True(Phone.Storage.FileExists(copia));
@@ -67,11 +72,13 @@ namespace Radiatori.Tests
 				File.WriteAllBytes(lens, bitmap.Encode(SKEncodedImageFormat.Jpeg, 80).ToArray());
 			}
 			string screen = Phone.Last(Phone.Run("item 1", "item 1", "item 1", "item 1", "type materialeEntry Ghisa", "tap Marche", "item 1",
-				"tab Foto", "tap Aggiungi foto", "answer Scatta una foto", "answer " + lens, "tap nextButtonEntry"));
+				"tab Detentore", "tap posizioneDetentoreEntry", "answer a destra", "tab Foto", "tap Aggiungi foto", "answer Scatta una foto", "answer " + lens, "tap nextButtonEntry"));
 			Assert.Contains("*Note*", screen);
 			JToken r = Survey.Radiatori("A")[0];
 			Assert.Equal("Ghisa", (string)r["materiale"]);
 			Assert.Equal("Fondital", (string)r["marca"]["descrizione"]);
+			// the detentore is locked to the valvola: its position follows the valvola's
+			Assert.Equal((int)r["valvolaMandata"]["posizione"], (int)r["detentore"]["posizione"]);
 			string foto = Directory.GetFiles(Phone.Dir, (string)Assert.Single(r["foto"]), SearchOption.AllDirectories)[0];
 			Assert.Equal(800, SKBitmap.DecodeBounds(foto).Width);
 		}

@@ -38,6 +38,8 @@ namespace Radiatori.Tests
 			Refused("Esiste già un condominio con lo stesso nome", () => new Condominio("A", true));
 			Refused("Inserire un nome per il condominio", () => b.rename(""));
 			Refused("Esiste già un condominio di nome \"A\"", () => b.rename("A"));
+			Refused("Il nome del condominio non può contenere il carattere \"/\"", () => new Condominio("A/1", true));
+			Refused("Il nome del condominio non può contenere il carattere \"/\"", () => b.rename("B/1"));
 			Refused("Inserire un nome per l'edificio", () => new Edificio(c, ""));
 			Refused("Esiste già un edificio con lo stesso nome", () => new Edificio(c, "E"));
 			Refused("Esiste già un edificio di nome \"E\" in questo condominio", () => e2.rename(c, "E"));
@@ -126,22 +128,29 @@ namespace Radiatori.Tests
 		[InlineData("condominio")]
 		[InlineData("edificio")]
 		[InlineData("appartamento")]
+		[InlineData("radiatore")]
 		public void DeletingAPartWithRadiatoriRemovesTheirPhotos(string parte)
 		{
 			Phone.Reset();
 			var a = Casa(out Condominio c);
 			var e = c.edifici[0];
 			new Radiatore(c, a, "Senza foto");
-			new Radiatore(c, a, "Con foto").foto.Add("p.jpg");
+			var r = new Radiatore(c, a, "Con foto");
+			r.foto.Add("p.jpg");
 			Phone.Storage.CreateFile("p.jpg").Dispose();
 			c.sync();
+			// a copy of the edificio or appartamento shows the same photo: deleting the copy keeps it
+			if (parte == "edificio") { e.duplica(c); c.edifici[1].elimina(c); }
+			if (parte == "appartamento") { a.duplica(c, e); e.appartamenti[1].elimina(c, e); }
+			Assert.True(Phone.Storage.FileExists("p.jpg"));
 			if (parte == "condominio") c.elimina();
 			if (parte == "edificio") e.elimina(c);
 			if (parte == "appartamento") a.elimina(c, e);
+			if (parte == "radiatore") r.elimina(c, a);
 			Assert.False(Phone.Storage.FileExists("p.jpg"));
 			Assert.Equal(parte == "condominio", !Phone.Storage.FileExists("A.json"));
 			if (parte != "condominio")
-				Assert.DoesNotContain("Senza foto", Read("A.json"));
+				Assert.DoesNotContain("Con foto", Read("A.json"));
 		}
 
 		class Scelta : MarcaSerieModelloResult

@@ -39,9 +39,9 @@ namespace Radiatori
 
             JsonSerializerSettings serializerSettings = new JsonSerializerSettings
             {
-                ContractResolver = new WritablePropertiesOnlyResolver()
+                ContractResolver = new IgnoreJsonAttributesResolver()
             };
-            var newItem = (NamedObject)(object)JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(this, Formatting.Indented, serializerSettings), new JsonSerializerSettings());
+            var newItem = (NamedObject)(object)JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(this, Formatting.Indented, serializerSettings), serializerSettings);
             newItem.nome = newName;
             return newItem;
         }

@@ -50,7 +50,8 @@ public class Edificio : NamedObject
 
 	public void elimina(Condominio condominio)
 	{
-		this.eliminaFoto();
+		condominio.edifici.Remove(this);
+		this.eliminaFoto(condominio);
 		foreach (Appartamento appartemento in appartamenti)
 		{
 			foreach (Radiatore radiatore in appartemento.radiatori)
@@ -61,19 +62,17 @@ public class Edificio : NamedObject
 			appartemento.radiatori.Clear();
 		}
 		appartamenti.Clear();
-		condominio.edifici.Remove(this);
 		condominio.sync();
 	}
-	private void eliminaFoto()
+	private void eliminaFoto(Condominio condominio)
 	{
 		var pictures = new List<string>();
 		this.addPictures(pictures);
-		IsolatedStorageFile isoStore = IsolatedStorageFile.GetUserStoreForApplication();
 		for (int i = 0; i < pictures.Count; i++)
 		{
 			try
 			{
-				isoStore.DeleteFile(pictures[i]);
+				condominio.eliminaFoto(pictures[i]);
 			}
 			catch (Exception e)
 			{

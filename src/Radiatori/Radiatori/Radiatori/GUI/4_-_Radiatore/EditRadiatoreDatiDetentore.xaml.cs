@@ -67,6 +67,7 @@ namespace Radiatori
 
     private async void PosizioneDetentoreClicked(object sender, EventArgs args)
     {
+      if (radiatore.detentoreBloccato) return;
       string action = await DisplayActionSheet("Seleziona la posizione:", "Annulla", null, EnumUtils.allTitlesForItem<Valvola.Posizioni>());
       if (action == null)
       {

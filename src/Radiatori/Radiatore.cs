@@ -332,6 +332,8 @@ namespace Radiatori
                 IsolatedStorageFile storage = IsolatedStorageFile.GetUserStoreForApplication();
                 for (int i = 0; i < foto.Count; i++)
                 {
+                    if (!storage.FileExists(foto[i]))
+                        continue;
                     string ext = Path.GetExtension(foto[i]);
                     //Salva tempo corrente per utilizzarlo per le foto
                     DateTime unixEpoch = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);

@@ -42,6 +42,8 @@ namespace Radiatori.Tests
 			Assert.All(righe.Skip(1), riga => Assert.StartsWith("\"A\";\"Via \"\"Po\"\"\";;;;;\"E\";\"1\";", riga));
 			Assert.Contains(";\"R1\";;500;", righe[1]);
 			Assert.EndsWith(";\"a.jpg\",\"b.jpg\";\"Nota \"\"bella\"\"\nseconda riga\";\"SI\";\"NO\";\"NO\"", righe[1]);
+			// a new radiatore: the positions that its testa and ripartitore types don't use are unset
+			Assert.Contains(";\"Diretto su radiatore\";\"- \";;;;;\"Installazione diretta su radiatore\";;\"- \";\"- \";", righe[2]);
 		}
 
 		[Theory]

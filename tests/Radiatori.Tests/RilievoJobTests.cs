@@ -46,6 +46,7 @@ namespace Radiatori.Tests
 			c.duplicaFotoRadiatore = true;
 			c.edifici[0].appartamenti[0].radiatori[0].ripartitorePresente = true;
 			c.edifici[0].appartamenti[0].radiatori[0].tubazioneRitornoBloccati = false;
+			c.edifici[0].appartamenti[0].radiatori[0].foto.Add("perso.jpg"); // listed, but its file is not on this phone
 			c.sync();
 			Phone.Run("item 1", "item 1", "item 1", "toolbar newToolbarItem", "tap Nomi", "item 3", "type larghezzaEntry 600",
 				"toolbar saveToolbarItem", "back", "menu 1 Duplica");
@@ -53,7 +54,7 @@ namespace Radiatori.Tests
 			Assert.Equal(new[] { "CUCINA", "BAGNO", "CUCINA 2" }, radiatori.Select(r => (string)r["nome"]));
 			Assert.Equal(600, (int)radiatori[1]["larghezza"]);
 			Assert.Equal("True False", radiatori[2]["ripartitorePresente"] + " " + radiatori[2]["tubazioneRitornoBloccati"]);
-			string copia = (string)radiatori[2]["foto"][0];
+			string copia = (string)Assert.Single(radiatori[2]["foto"]);
 			Assert.NotEqual("p.jpg", copia);
 			Assert.True(Phone.Storage.FileExists(copia));
 		}
@@ -63,7 +64,9 @@ namespace Radiatori.Tests
 		{
 			Phone.Reset();
 			var c = new Condominio("A", true);
-			new Radiatore(c, new Appartamento(c, new Edificio(c, "Scala A"), "Int 1"), "BAGNO").tipoPotenzaRadiatore = Radiatore.TipoPotenzaRadiatore.MetodoUNIEN4422;
+			var bagno = new Radiatore(c, new Appartamento(c, new Edificio(c, "Scala A"), "Int 3/B"), "BAGNO") { tipoPotenzaRadiatore = Radiatore.TipoPotenzaRadiatore.MetodoUNIEN4422 };
+			bagno.foto.Add("perso.jpg"); // listed, but its file is not on this phone
+			c.salvaFotoInGalleria = true;
 			c.sync();
 			string lens = Path.Combine(Phone.Dir, "lens.jpg");
 			using (var bitmap = new SKBitmap(1000, 600))
@@ -71,14 +74,22 @@ namespace Radiatori.Tests
 				bitmap.Erase(SKColors.Red);
 				File.WriteAllBytes(lens, bitmap.Encode(SKEncodedImageFormat.Jpeg, 80).ToArray());
 			}
-			string screen = Phone.Last(Phone.Run("item 1", "item 1", "item 1", "item 1", "type materialeEntry Ghisa", "tap Marche", "item 1",
-				"tab Detentore", "tap posizioneDetentoreEntry", "answer a destra", "tab Foto", "tap Aggiungi foto", "answer Scatta una foto", "answer " + lens, "tap nextButtonEntry"));
-			Assert.Contains("*Note*", screen);
+			string output = Phone.Run("item 1", "item 1", "item 1", "item 1", "type materialeEntry Ghisa", "tap Marche", "item 1",
+				"tab Detentore", "type diametroAttaccoDetentoreEntry 1/2", "tap posizioneDetentoreEntry", "answer a destra",
+				"tab Valvola", "type diametroAttaccoValvolaMandataEntry 3/4", "tab Foto", "tap Aggiungi foto", "answer Scatta una foto", "answer " + lens,
+				"tap Elimina immagine", "answer Elimina", "tap nextButtonEntry");
+			Assert.Contains("*Note*", Phone.Last(output));
+			// the missing photo had its own row: deleting it leaves the new photo on screen
+			string eliminata = output.Substring(output.IndexOf("> answer Elimina"));
+			Assert.Contains("[] Elimina immagine", eliminata.Substring(0, eliminata.IndexOf("\n> ")));
+			Assert.Single(Directory.GetFiles(Path.Combine(Phone.Sdcard, "Pictures", "A"), "Int 3_B_BAGNO_*.jpg"));
 			JToken r = Survey.Radiatori("A")[0];
 			Assert.Equal("Ghisa", (string)r["materiale"]);
 			Assert.Equal("Fondital", (string)r["marca"]["descrizione"]);
-			// the detentore is locked to the valvola: its position follows the valvola's
+			// the detentore is locked to the valvola: its position and diameter follow the valvola's
 			Assert.Equal((int)r["valvolaMandata"]["posizione"], (int)r["detentore"]["posizione"]);
+			Assert.DoesNotContain("diametroAttaccoDetentoreEntry = 1/2", output);
+			Assert.Equal("3/4", (string)r["detentore"]["diametroAttacco"]);
 			string foto = Directory.GetFiles(Phone.Dir, (string)Assert.Single(r["foto"]), SearchOption.AllDirectories)[0];
 			Assert.Equal(800, SKBitmap.DecodeBounds(foto).Width);
 		}

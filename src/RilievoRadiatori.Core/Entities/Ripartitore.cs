@@ -8,8 +8,8 @@ namespace Radiatori
         public string tipoRadiatoreSecondoManualeCostruttore { get; set; }
         public string numeroDiSerie { get; set; }
         public TipiInstallazione tipoInstallazione { get; set; }
-        public PosizioniInstallazione posizioneInstallazione { get; set; }
-        public LatiInstallazione latoInstallazione { get; set; }
+        public PosizioniInstallazione posizioneInstallazione { get; set; } = PosizioniInstallazione.Unset;
+        public LatiInstallazione latoInstallazione { get; set; } = LatiInstallazione.Unset;
         public int distanzaDaRadiatore { get; set; }
         public int altezzaDaTerra { get; set; }
         public int _altezzaPosizionamentoSuRadiatore;

@@ -29,6 +29,7 @@ namespace Radiatori
         public TestaTermostatica()
         {
             tipoMontaggioTestaTermostatica = TipiMontaggioTestaTermostatica.DirettoSuRadiatore;
+            posizioneInstallazioneSondaADistanza = PosizioniInstallazioneSondaADistanza.Unset;
         }
 
         public enum TipiMontaggioTestaTermostatica

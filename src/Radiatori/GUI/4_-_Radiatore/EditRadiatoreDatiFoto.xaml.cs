@@ -68,7 +68,7 @@ namespace Radiatori
                         MediaFile file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
                         {
                             Directory = condominio.nome,
-                            Name = (appartamento != null ? appartamento.nome + "_" : "") + radiatore.nome + "_" + currentDateMilliseconds,
+                            Name = ((appartamento != null ? appartamento.nome + "_" : "") + radiatore.nome + "_" + currentDateMilliseconds).Replace("/", "_"),
                             SaveToAlbum = true
                         });
 
@@ -146,9 +146,12 @@ namespace Radiatori
                 HeightRequest = 600,
                 VerticalOptions = LayoutOptions.FillAndExpand};
 
-            IsolatedStorageFileStream imageStream = storage.OpenFile(radiatore.foto[index], FileMode.Open);
+            if (storage.FileExists(radiatore.foto[index]))
+            {
+                IsolatedStorageFileStream imageStream = storage.OpenFile(radiatore.foto[index], FileMode.Open);
 
-            image.Source = ImageSource.FromStream(() => { return imageStream; });
+                image.Source = ImageSource.FromStream(() => { return imageStream; });
+            }
 
             Button deleteButton = new Button { Text = "Elimina immagine" };
             deleteButton.Clicked += Delete_ClickedAsync;

@@ -242,6 +242,7 @@ namespace Radiatori
         imageSource = "icon_openpadlock.png";
       }
       (detentoreLockUnlock as Button).Image = imageSource;
+      diametroAttaccoDetentoreEntry.IsEnabled = !radiatore.detentoreBloccato;
     }
 
     private void detentoreLockUnlock_Clicked (object sender, EventArgs args)

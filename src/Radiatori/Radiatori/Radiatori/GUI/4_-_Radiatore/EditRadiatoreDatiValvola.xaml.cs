@@ -335,6 +335,8 @@ namespace Radiatori
 				condominio.metadata.lunghezzaTubazioneMandataRecente = radiatore.lunghezzaTubazioneMandata;
 			} else if (sender.Equals (lunghezzaTubazioneRitornoEntry)) {
 				condominio.metadata.lunghezzaTubazioneRitornoRecente = radiatore.lunghezzaTubazioneRitorno;
+			} else if (sender.Equals (diametroAttaccoValvolaMandataEntry) && radiatore.detentoreBloccato) {
+				radiatore.detentore.diametroAttacco = radiatore.valvolaMandata.diametroAttacco;
 			}
 			
             condominio.sync();

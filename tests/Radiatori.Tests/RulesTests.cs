@@ -150,7 +150,7 @@ namespace Radiatori.Tests
 			Assert.False(Phone.Storage.FileExists("p.jpg"));
 			Assert.Equal(parte == "condominio", !Phone.Storage.FileExists("A.json"));
 			if (parte != "condominio")
-				Assert.DoesNotContain("Con foto", Read("A.json"));
+				Assert.DoesNotContain(parte == "radiatore" ? "Con foto" : "Senza foto", Read("A.json"));
 		}
 
 		class Scelta : MarcaSerieModelloResult

@@ -377,7 +377,7 @@ namespace Radiatori
 
                 pics.Add("DatiCondominio.json");
 
-				string[] fls = storage.GetFileNames("Report*.txt");
+				string[] fls = storage.GetFileNames(LogManager.logFileFilter);
 				if (fls != null && fls.Length > 0)
 				{
 					foreach (var fi in fls)

@@ -36,7 +36,7 @@ public class ECDati1501
 
 	public static List<ECDati1501> dati1501(int pagina)
 	{
-		return ECDati1501.dati1501(pagina, "_UNSET_", Int32.MinValue, Int32.MinValue);
+		return ECDati1501.dati1501(pagina, EnumUtils.UNSET, EnumUtils.UNSET_INT, EnumUtils.UNSET_INT);
 	}
 	public static List<ECDati1501> dati1501(int pagina, string diametroAttacco, int tipologia, int posizione)
 	{
@@ -47,15 +47,15 @@ public class ECDati1501
 
 			var tSQLConSingolaChiave = "SELECT * FROM [DATI1501]";
 			tSQLConSingolaChiave += " WHERE [Pagina]=" + pagina.ToString();
-			if (diametroAttacco != "_UNSET_")
+			if (diametroAttacco != EnumUtils.UNSET)
 			{
 				tSQLConSingolaChiave += " AND [Diametro]=?";
 				args.Add(diametroAttacco ?? "");
 			}
-			if (tipologia != Int32.MinValue)
-				tSQLConSingolaChiave += " AND ([Tipologia]=" + tipologia.ToString() + " OR [Tipologia]=" + 9.ToString() + ")";
-			if (posizione != Int32.MinValue)
-				tSQLConSingolaChiave += " AND ([Posizione]=" + posizione.ToString() + " OR [Posizione]=" + 9.ToString() + ")";
+			if (tipologia != EnumUtils.UNSET_INT)
+				tSQLConSingolaChiave += " AND ([Tipologia]=" + tipologia.ToString() + " OR [Tipologia]=" + (int)Valvola.Tipologie.nd + ")";
+			if (posizione != EnumUtils.UNSET_INT)
+				tSQLConSingolaChiave += " AND ([Posizione]=" + posizione.ToString() + " OR [Posizione]=" + (int)Valvola.Posizioni.nd + ")";
 			tSQLConSingolaChiave += " ORDER BY [Codice]";
 
 			return db.CreateCommand(tSQLConSingolaChiave, args.ToArray()).ExecuteQuery<ECDati1501>();

@@ -19,11 +19,11 @@ public class ECPagina1500
 
 	public static List<ECPagina1500> pagine1500(int idMarca)
 	{
-		return pagine1500(idMarca, "_UNSET_", Int32.MinValue, Int32.MinValue, false);
+		return pagine1500(idMarca, EnumUtils.UNSET, EnumUtils.UNSET_INT, EnumUtils.UNSET_INT, false);
 	}
 	public static List<ECPagina1500> pagine1500(int idMarca, bool soloRegolabili)
 	{
-		return pagine1500(idMarca, "_UNSET_", Int32.MinValue, Int32.MinValue, soloRegolabili);
+		return pagine1500(idMarca, EnumUtils.UNSET, EnumUtils.UNSET_INT, EnumUtils.UNSET_INT, soloRegolabili);
 	}
 	public static List<ECPagina1500> pagine1500(int idMarca, string diametroAttacco, int tipologia, int posizione, bool soloRegolabili)
 	{
@@ -32,7 +32,7 @@ public class ECPagina1500
 			var db = new ECLibrarySQLiteConnection();
 			var args = new List<object>();
 
-			bool soloDaDati1501 = diametroAttacco != "_UNSET_" || tipologia != Int32.MinValue || posizione != Int32.MinValue;
+			bool soloDaDati1501 = diametroAttacco != EnumUtils.UNSET || tipologia != EnumUtils.UNSET_INT || posizione != EnumUtils.UNSET_INT;
 
 			var sql = "SELECT DISTINCT [PAGINE1500].* FROM [PAGINE1500]";
 			if (soloDaDati1501)
@@ -40,15 +40,15 @@ public class ECPagina1500
 			sql += " WHERE [IDMarca]=" + idMarca.ToString();
 			if (soloRegolabili)
 				sql += " AND [PAGINE1500].[Regolabile]=1";
-			if (diametroAttacco != "_UNSET_")
+			if (diametroAttacco != EnumUtils.UNSET)
 			{
 				sql += " AND [Diametro]=?";
 				args.Add(diametroAttacco ?? "");
 			}
-			if (tipologia != Int32.MinValue)
-				sql += " AND ([Tipologia]=" + tipologia.ToString() + " OR [Tipologia]=" + 9.ToString() + ")";
-			if (posizione != Int32.MinValue)
-				sql += " AND ([Posizione]=" + posizione.ToString() + " OR [Posizione]=" + 9.ToString() + ")";
+			if (tipologia != EnumUtils.UNSET_INT)
+				sql += " AND ([Tipologia]=" + tipologia.ToString() + " OR [Tipologia]=" + (int)Valvola.Tipologie.nd + ")";
+			if (posizione != EnumUtils.UNSET_INT)
+				sql += " AND ([Posizione]=" + posizione.ToString() + " OR [Posizione]=" + (int)Valvola.Posizioni.nd + ")";
 			sql += " AND ([PAGINE1500].[Impiego] & 1) = 1";
 			sql += " ORDER BY [PAGINE1500].[Pagina]";
 			return db.CreateCommand(sql, args.ToArray()).ExecuteQuery<ECPagina1500>();

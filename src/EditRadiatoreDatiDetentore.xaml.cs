@@ -97,13 +97,13 @@ namespace Radiatori
     {
       Metadata metadata = condominio.metadata;
 
-      if (radiatore.detentore.marca.codice==-1   && (new CodiceDescrizione(metadata, MarcaSerieModelloViewModel.ModalitaOperative.ModelloValvolaDetentore, radiatore.detentore.marca).descrizione == null))
+      if (radiatore.detentore.marca.codice == CodiceDescrizione.INVALID_CODE && (new CodiceDescrizione(metadata, MarcaSerieModelloViewModel.ModalitaOperative.ModelloValvolaDetentore, radiatore.detentore.marca).descrizione == null))
       {
         DisplayAlert("", "Non sono disponibili modelli per la marca selezionata", "OK");
       }
       else
       {
-        String diametroPassaggio = "_UNSET_";
+        String diametroPassaggio = EnumUtils.UNSET;
         if (radiatore.detentore.diametroAttacco != null)
         {
           diametroPassaggio = radiatore.detentore.diametroAttacco;
@@ -116,13 +116,13 @@ namespace Radiatori
     private void DescrizioneDetentoreButtonClicked(object sender, EventArgs args)
     {
       Metadata metadata = condominio.metadata;
-      if (radiatore.detentore.modello.codice==-1 && (new CodiceDescrizione(metadata, MarcaSerieModelloViewModel.ModalitaOperative.DescrizioneValvolaDetentore, radiatore.detentore.modello).descrizione == null))
+      if (radiatore.detentore.modello.codice == CodiceDescrizione.INVALID_CODE && (new CodiceDescrizione(metadata, MarcaSerieModelloViewModel.ModalitaOperative.DescrizioneValvolaDetentore, radiatore.detentore.modello).descrizione == null))
       {
         DisplayAlert("", "Non sono disponibili descrizioni per il modello selezionato", "OK");
       }
       else
       {
-        String diametroPassaggio = "_UNSET_";
+        String diametroPassaggio = EnumUtils.UNSET;
         if (radiatore.detentore.diametroAttacco != null)
         {
           diametroPassaggio = radiatore.detentore.diametroAttacco;
@@ -174,7 +174,7 @@ namespace Radiatori
       if (!radiatore.detentoreBloccato)
       {
         String[] diametri = Radiatore.diametriTubazione ();
-        if (radiatore.detentore.marca.codice != -1)
+        if (radiatore.detentore.marca.codice != CodiceDescrizione.INVALID_CODE)
         {
           // Ho selezionato una marca aada
           diametri = ECDati1501_Diametri.dati1501_diametri (radiatore.detentore.marca.codice).ToArray ();
@@ -201,7 +201,7 @@ namespace Radiatori
       if (sender.Equals(marcaDetentoreEntry))
       {
         // Inserimento manuale --> Salvo nei recenti con un codice negativo
-        radiatore.detentore.marca.codice = -1;
+        radiatore.detentore.marca.codice = CodiceDescrizione.INVALID_CODE;
         condominio.metadata.addElementoRecente(Metadata.calcolaChiave(MarcaSerieModelloViewModel.ModalitaOperative.MarcaValvolaDetentore, null), radiatore.detentore.marca);
 
         radiatore.detentore.modello = new CodiceDescrizione(condominio.metadata, MarcaSerieModelloViewModel.ModalitaOperative.ModelloValvolaDetentore, radiatore.detentore.marca);
@@ -211,14 +211,14 @@ namespace Radiatori
       }
       else if (sender.Equals(modelloDetentoreEntry))
       {
-        radiatore.detentore.modello.codice = -1;
+        radiatore.detentore.modello.codice = CodiceDescrizione.INVALID_CODE;
         condominio.metadata.addElementoRecente(Metadata.calcolaChiave(MarcaSerieModelloViewModel.ModalitaOperative.ModelloValvolaDetentore, radiatore.detentore.marca), radiatore.detentore.modello);
         radiatore.detentore.descrizione = new CodiceDescrizione(condominio.metadata, MarcaSerieModelloViewModel.ModalitaOperative.DescrizioneValvolaDetentore, radiatore.detentore.modello);
         descrizioneDetentoreEntry.Text = radiatore.detentore.descrizione != null ? radiatore.detentore.descrizione.descrizione : "";
       }
       else if (sender.Equals(descrizioneDetentoreEntry))
       {
-        radiatore.detentore.descrizione.codice = -1;
+        radiatore.detentore.descrizione.codice = CodiceDescrizione.INVALID_CODE;
         condominio.metadata.addElementoRecente(Metadata.calcolaChiave(MarcaSerieModelloViewModel.ModalitaOperative.DescrizioneValvolaDetentore, radiatore.detentore.modello), radiatore.detentore.descrizione);
       }
       condominio.sync();

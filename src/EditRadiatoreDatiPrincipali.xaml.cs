@@ -146,7 +146,7 @@ namespace Radiatori
 
 		void SerieButtonClicked(object sender, EventArgs args)
 		{
-            if ((this.radiatore.marca.codice == -1) && ((new CodiceDescrizione(condominio.metadata, MarcaSerieModelloViewModel.ModalitaOperative.SerieRadiatore, this.radiatore.marca)).descrizione == null))
+            if ((this.radiatore.marca.codice == CodiceDescrizione.INVALID_CODE) && ((new CodiceDescrizione(condominio.metadata, MarcaSerieModelloViewModel.ModalitaOperative.SerieRadiatore, this.radiatore.marca)).descrizione == null))
             {
                 DisplayAlert("", "Non sono disponibili serie per la marca selezionata", "OK");
                 return;
@@ -159,7 +159,7 @@ namespace Radiatori
 
 		void ModelloButtonClicked(object sender, EventArgs args)
 		{
-            if ((this.radiatore.serie.codice == -1) && ((new CodiceDescrizione(condominio.metadata, MarcaSerieModelloViewModel.ModalitaOperative.ModelloRadiatore, this.radiatore.serie)).descrizione == null))
+            if ((this.radiatore.serie.codice == CodiceDescrizione.INVALID_CODE) && ((new CodiceDescrizione(condominio.metadata, MarcaSerieModelloViewModel.ModalitaOperative.ModelloRadiatore, this.radiatore.serie)).descrizione == null))
             {
                 DisplayAlert("", "Non sono disponibili modelli per la marca selezionata", "OK");
                 return;
@@ -250,7 +250,7 @@ namespace Radiatori
 
 			if (sender.Equals (marcaEntry)) 
 			{
-                radiatore.marca.codice = -1;
+                radiatore.marca.codice = CodiceDescrizione.INVALID_CODE;
 
 				condominio.metadata.addElementoRecente (Metadata.calcolaChiave(MarcaSerieModelloViewModel.ModalitaOperative.MarcaRadiatore, null), this.radiatore.marca);
 
@@ -262,7 +262,7 @@ namespace Radiatori
             }
 			else if (sender.Equals (serieEntry)) 
 			{
-                radiatore.serie.codice = -1;
+                radiatore.serie.codice = CodiceDescrizione.INVALID_CODE;
 
                 condominio.metadata.addElementoRecente (Metadata.calcolaChiave(MarcaSerieModelloViewModel.ModalitaOperative.SerieRadiatore, this.radiatore.marca), this.radiatore.serie);
 
@@ -271,7 +271,7 @@ namespace Radiatori
             }
 			else if (sender.Equals (modelloEntry)) 
 			{
-                radiatore.modello.codice = -1;
+                radiatore.modello.codice = CodiceDescrizione.INVALID_CODE;
 
 				condominio.metadata.addElementoRecente (Metadata.calcolaChiave(MarcaSerieModelloViewModel.ModalitaOperative.ModelloRadiatore, this.radiatore.serie), this.radiatore.modello);
 			}

@@ -211,7 +211,7 @@ namespace Radiatori
 		private async void DiametroAttaccoValvolaMandataClicked (object sender, EventArgs args)
         {
 			string[] values = Radiatore.diametriTubazione ();
-			if (radiatore.valvolaMandata.marca.codice != -1)
+			if (radiatore.valvolaMandata.marca.codice != CodiceDescrizione.INVALID_CODE)
 				values = ECDati1501_Diametri.dati1501_diametri (radiatore.valvolaMandata.marca.codice, true).ToArray();
 			var newValue = await DisplayActionSheet ("Seleziona il diametro:", "Annulla", null, values);
 
@@ -242,11 +242,11 @@ namespace Radiatori
 
 		private void ModelloValvolaButtonClicked (object sender, EventArgs args)
 		{
-			if (radiatore.valvolaMandata.marca.codice == -1 && new CodiceDescrizione (condominio.metadata, MarcaSerieModelloViewModel.ModalitaOperative.ModelloValvolaMandata, radiatore.valvolaMandata.marca).descrizione == null) {
+			if (radiatore.valvolaMandata.marca.codice == CodiceDescrizione.INVALID_CODE && new CodiceDescrizione (condominio.metadata, MarcaSerieModelloViewModel.ModalitaOperative.ModelloValvolaMandata, radiatore.valvolaMandata.marca).descrizione == null) {
 				DisplayAlert ("", "Non sono disponibili modelli per la marca selezionata", "OK");
 				return;
 			}
-			string diametroAttacco = "_UNSET_";
+			string diametroAttacco = EnumUtils.UNSET;
 			if (radiatore.valvolaMandata.diametroAttacco != null)
 				diametroAttacco = radiatore.valvolaMandata.diametroAttacco;
 			
@@ -258,12 +258,12 @@ namespace Radiatori
 
 		private void DescrizioneValvolaButtonClicked (object sender, EventArgs args)
 		{
-			if (radiatore.valvolaMandata.modello.codice == -1 && new CodiceDescrizione (condominio.metadata, MarcaSerieModelloViewModel.ModalitaOperative.DescrizioneValvolaMandata, radiatore.valvolaMandata.modello).descrizione == null) {
+			if (radiatore.valvolaMandata.modello.codice == CodiceDescrizione.INVALID_CODE && new CodiceDescrizione (condominio.metadata, MarcaSerieModelloViewModel.ModalitaOperative.DescrizioneValvolaMandata, radiatore.valvolaMandata.modello).descrizione == null) {
 				DisplayAlert ("", "Non sono disponibili descrizioni per il modello selezionato", "OK");
 				return;
 			}
 
-			string diametroAttacco = "_UNSET_";
+			string diametroAttacco = EnumUtils.UNSET;
 			if (radiatore.valvolaMandata.diametroAttacco != null)
 				diametroAttacco = radiatore.valvolaMandata.diametroAttacco;
 			var page = new ListaMarcaSerieModello (MarcaSerieModelloViewModel.ModalitaOperative.DescrizioneValvolaMandata, this, radiatore.valvolaMandata.modello, diametroAttacco, (int)radiatore.valvolaMandata.tipologia, (int)radiatore.valvolaMandata.posizione);
@@ -315,7 +315,7 @@ namespace Radiatori
 			descrizioneValvolaMandataEntry.TextChanged -= DatiRadiatoreChanged;
 
 			if (sender.Equals (marcaValvolaMandataEntry)) {
-				radiatore.valvolaMandata.marca.codice = -1;
+				radiatore.valvolaMandata.marca.codice = CodiceDescrizione.INVALID_CODE;
 				condominio.metadata.addElementoRecente (Metadata.calcolaChiave(MarcaSerieModelloViewModel.ModalitaOperative.MarcaValvolaMandata, null), radiatore.valvolaMandata.marca);
 				
 				radiatore.valvolaMandata.modello = new CodiceDescrizione (condominio.metadata, MarcaSerieModelloViewModel.ModalitaOperative.ModelloValvolaMandata, radiatore.valvolaMandata.marca);
@@ -323,13 +323,13 @@ namespace Radiatori
 				radiatore.valvolaMandata.descrizione = new CodiceDescrizione (condominio.metadata, MarcaSerieModelloViewModel.ModalitaOperative.DescrizioneValvolaMandata, radiatore.valvolaMandata.modello);
 				descrizioneValvolaMandataEntry.Text = radiatore.valvolaMandata.descrizione != null ? radiatore.valvolaMandata.descrizione.descrizione : "";
 			} else if (sender.Equals (modelloValvolaMandataEntry)) {
-				radiatore.valvolaMandata.modello.codice = -1;
+				radiatore.valvolaMandata.modello.codice = CodiceDescrizione.INVALID_CODE;
 				condominio.metadata.addElementoRecente (Metadata.calcolaChiave(MarcaSerieModelloViewModel.ModalitaOperative.ModelloValvolaMandata, radiatore.valvolaMandata.marca), radiatore.valvolaMandata.modello);
 				
 				radiatore.valvolaMandata.descrizione = new CodiceDescrizione (condominio.metadata, MarcaSerieModelloViewModel.ModalitaOperative.DescrizioneValvolaMandata, radiatore.valvolaMandata.modello);
 				descrizioneValvolaMandataEntry.Text = radiatore.valvolaMandata.descrizione != null ? radiatore.valvolaMandata.descrizione.descrizione : "";
 			} else if (sender.Equals (descrizioneValvolaMandataEntry)) {
-				radiatore.valvolaMandata.descrizione.codice = -1;
+				radiatore.valvolaMandata.descrizione.codice = CodiceDescrizione.INVALID_CODE;
 				condominio.metadata.addElementoRecente (Metadata.calcolaChiave(MarcaSerieModelloViewModel.ModalitaOperative.DescrizioneValvolaMandata, radiatore.valvolaMandata.modello), radiatore.valvolaMandata.descrizione);
 			} else if (sender.Equals (lunghezzaTubazioneMandataEntry)) {
 				condominio.metadata.lunghezzaTubazioneMandataRecente = radiatore.lunghezzaTubazioneMandata;

@@ -15,7 +15,7 @@ namespace Radiatori
         }
 
         public ListaMarcaSerieModello(MarcaSerieModelloViewModel.ModalitaOperative modalitaOperativa, MarcaSerieModelloResult editRadiatore, CodiceDescrizione codice = null)
-            : this(modalitaOperativa, editRadiatore, codice, "_UNSET_", int.MinValue, int.MinValue)
+            : this(modalitaOperativa, editRadiatore, codice, EnumUtils.UNSET, EnumUtils.UNSET_INT, EnumUtils.UNSET_INT)
         { }
 
 
@@ -66,7 +66,7 @@ namespace Radiatori
                         codiceDesc.extraData = ((ECDati1501)obj.valore).Diametro;
                         break;
                     case MarcaSerieModelloViewModel.ModalitaOperative.NomeRadiatore:
-                        codiceDesc.codice = -1;
+                        codiceDesc.codice = CodiceDescrizione.INVALID_CODE;
                         break;
                 }
             }

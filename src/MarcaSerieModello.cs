@@ -98,7 +98,7 @@ public class MarcaSerieModello : Object
 
 	public static ObservableCollection<MarcaSerieModello> listaModelliPerMarcaValvola(int codMarca, bool soloRegolabili)
 	{
-		return listaModelliPerMarcaValvola(codMarca, "_UNSET_", Int32.MinValue, Int32.MinValue, soloRegolabili);
+		return listaModelliPerMarcaValvola(codMarca, EnumUtils.UNSET, EnumUtils.UNSET_INT, EnumUtils.UNSET_INT, soloRegolabili);
 	}
 
 	public static ObservableCollection<MarcaSerieModello> listaModelliPerMarcaValvola(int codMarca, string diametroAttacco, int tipologia, int posizione)
@@ -119,7 +119,7 @@ public class MarcaSerieModello : Object
 
 	public static ObservableCollection<MarcaSerieModello> listaDescrizioniPerModelloValvola(int codModello)
 	{
-		return listaDescrizioniPerModelloValvola(codModello, "_UNSET_", Int32.MinValue, Int32.MinValue);
+		return listaDescrizioniPerModelloValvola(codModello, EnumUtils.UNSET, EnumUtils.UNSET_INT, EnumUtils.UNSET_INT);
 	}
 
 	public static ObservableCollection<MarcaSerieModello> listaDescrizioniPerModelloValvola(int codModello, string diametroAttacco, int tipologia, int posizione)

@@ -40,7 +40,7 @@ public class MarcaSerieModelloViewModel
 	#region *** ctor ***
 
 	public MarcaSerieModelloViewModel(ModalitaOperative modalitaOperativa, MarcaSerieModelloResult editRadiatore, CodiceDescrizione codice)
-		: this(modalitaOperativa, editRadiatore, codice, "_UNSET_", Int32.MinValue, Int32.MinValue)
+		: this(modalitaOperativa, editRadiatore, codice, EnumUtils.UNSET, EnumUtils.UNSET_INT, EnumUtils.UNSET_INT)
 	{
 	}
 	public MarcaSerieModelloViewModel(ModalitaOperative modalitaOperativa, MarcaSerieModelloResult editRadiatore, CodiceDescrizione codice, string diametroAttacco, int tipologia, int posizione)

@@ -38,7 +38,7 @@ namespace Radiatori {
 			string chiave = modalitaOperativa.ToString();
 
 			if (item != null) {
-				if (item.codice != -1) {
+				if (item.codice != CodiceDescrizione.INVALID_CODE) {
 					chiave = chiave + "-" + item.codice;
 				} else if (item.descrizione != null && item.descrizione.Trim().Length > 0) {
 					chiave = chiave + "-" + item.descrizione.Trim();
@@ -74,15 +74,15 @@ namespace Radiatori {
 				CodiceDescrizione c = descrizioniSerie[i];
 				bool rimuovi = false;
 
-				if (c.codice != -1 && c.codice == cd.codice) {
+				if (c.codice != CodiceDescrizione.INVALID_CODE && c.codice == cd.codice) {
 					rimuovi = true;
 				} else if (c.descrizione.Equals(cd.descrizione)) {
 					// in questo caso riporta il valore del codice pregresso
-					if (c.codice != -1 && cd.codice == -1) {
+					if (c.codice != CodiceDescrizione.INVALID_CODE && cd.codice == CodiceDescrizione.INVALID_CODE) {
 						cd.codice = c.codice;
 					}
 					rimuovi = true;
-				} else if (c.codice == -1 && c.codice == cd.codice) {
+				} else if (c.codice == CodiceDescrizione.INVALID_CODE && c.codice == cd.codice) {
 					int lunghezza = Math.Min(c.descrizione.Length, cd.descrizione.Length);
 					int differenzaLunghezza = Math.Abs(c.descrizione.Length - cd.descrizione.Length);
 					string parteIniziale1 = c.descrizione.Substring(0, lunghezza);

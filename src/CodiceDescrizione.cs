@@ -50,7 +50,6 @@ namespace Radiatori
                 this.descrizione = ritorno.descrizione;
                 this.extraData = ritorno.extraData;
             }
-            return;
         }
 
 

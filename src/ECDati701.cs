@@ -38,8 +38,7 @@ public class ECDati701
 		try
 		{
 			var db = new ECLibrarySQLiteConnection();
-			var record = db.CreateCommand("SELECT * FROM [DATI701] WHERE [Pagina] = ? ORDER BY [Codice]", pagina).ExecuteQuery<ECDati701>();
-			return record;
+			return db.CreateCommand("SELECT * FROM [DATI701] WHERE [Pagina] = ? ORDER BY [Codice]", pagina).ExecuteQuery<ECDati701>();
 		}
 		catch (Exception e)
 		{

@@ -22,8 +22,7 @@ internal class ECLibrarySQLiteConnection : SQLiteConnection
 			FileStream fileStream = new FileStream(dbPath, FileMode.OpenOrCreate);
 			byte[] bytes = new byte[1024];
 			int count;
-			int sizeOfByteArray = bytes.Length;
-			while ((count = stream.Read(bytes, 0, sizeOfByteArray)) > 0)
+			while ((count = stream.Read(bytes, 0, bytes.Length)) > 0)
 			{
 				fileStream.Write(bytes, 0, count);
 			}

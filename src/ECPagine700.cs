@@ -23,8 +23,7 @@ public class ECPagine700
 		try
 		{
 			var db = new ECLibrarySQLiteConnection();
-			var record = db.CreateCommand("SELECT * FROM [PAGINE700] WHERE [IDMarca] = ? ORDER BY [Pagina]", idMarca).ExecuteQuery<ECPagine700>();
-			return record;
+			return db.CreateCommand("SELECT * FROM [PAGINE700] WHERE [IDMarca] = ? ORDER BY [Pagina]", idMarca).ExecuteQuery<ECPagine700>();
 		}
 		catch (Exception e)
 		{

@@ -109,20 +109,19 @@ namespace Radiatori
             {
                 var storage = IsolatedStorageFile.GetUserStoreForApplication();
 
-                string[] to = null;
                 string subject = "Rilievo Radiatori - Invio dati codominio " + condominio.nome;
-                string message1 = "In allegato i dati relativi al condominio " + condominio.nome + ", rilevati con Rilievo Radiatori.";
+                string body = "In allegato i dati relativi al condominio " + condominio.nome + ", rilevati con Rilievo Radiatori.";
 
                 bool isNeedingCleanup = false;
-                string csvExportFileName, csvExportFilePath;
-                condominio.streamForEmail(isCsvExportFormat, images, out csvExportFilePath, out csvExportFileName, out isNeedingCleanup);
+                string fileName, contentType;
+                condominio.streamForEmail(isCsvExportFormat, images, out fileName, out contentType, out isNeedingCleanup);
 
-                using var stream = (IsolatedStorageFileStream)storage.OpenFile(csvExportFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-                Emailer.sendEmail((string[])null, to, subject, message1, stream, csvExportFilePath, csvExportFileName);
+                using var stream = storage.OpenFile(fileName, System.IO.FileMode.Open, System.IO.FileAccess.Read);
+                Emailer.sendEmail(null, null, subject, body, stream, fileName, contentType);
                 if (isNeedingCleanup)
                 {
                     stream.Dispose();
-                    storage.DeleteFile(csvExportFilePath);
+                    storage.DeleteFile(fileName);
                 }
             }
             catch (RadiatoriException e)

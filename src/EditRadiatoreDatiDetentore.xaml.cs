@@ -17,7 +17,7 @@ namespace Radiatori
       this.condominio = condominio;
       this.appartamento = appartamento;
       this.radiatore = radiatore;
-      this.Icon = (FileImageSource)"tb_icon_detentore.png";
+      this.Icon = "tb_icon_detentore.png";
       this.InitializeComponent ();
       this.BindingContext = this;
 
@@ -95,9 +95,7 @@ namespace Radiatori
 
     private void ModelloDetentoreButtonClicked(object sender, EventArgs args)
     {
-      Metadata metadata = condominio.metadata;
-
-      if (radiatore.detentore.marca.codice == CodiceDescrizione.INVALID_CODE && (new CodiceDescrizione(metadata, MarcaSerieModelloViewModel.ModalitaOperative.ModelloValvolaDetentore, radiatore.detentore.marca).descrizione == null))
+      if (radiatore.detentore.marca.codice == CodiceDescrizione.INVALID_CODE && (new CodiceDescrizione(condominio.metadata, MarcaSerieModelloViewModel.ModalitaOperative.ModelloValvolaDetentore, radiatore.detentore.marca).descrizione == null))
       {
         DisplayAlert("", "Non sono disponibili modelli per la marca selezionata", "OK");
       }
@@ -115,8 +113,7 @@ namespace Radiatori
 
     private void DescrizioneDetentoreButtonClicked(object sender, EventArgs args)
     {
-      Metadata metadata = condominio.metadata;
-      if (radiatore.detentore.modello.codice == CodiceDescrizione.INVALID_CODE && (new CodiceDescrizione(metadata, MarcaSerieModelloViewModel.ModalitaOperative.DescrizioneValvolaDetentore, radiatore.detentore.modello).descrizione == null))
+      if (radiatore.detentore.modello.codice == CodiceDescrizione.INVALID_CODE && (new CodiceDescrizione(condominio.metadata, MarcaSerieModelloViewModel.ModalitaOperative.DescrizioneValvolaDetentore, radiatore.detentore.modello).descrizione == null))
       {
         DisplayAlert("", "Non sono disponibili descrizioni per il modello selezionato", "OK");
       }
@@ -241,7 +238,7 @@ namespace Radiatori
       } else {
         imageSource = "icon_openpadlock.png";
       }
-      (detentoreLockUnlock as Button).Image = imageSource;
+      detentoreLockUnlock.Image = imageSource;
       diametroAttaccoDetentoreEntry.IsEnabled = !radiatore.detentoreBloccato;
     }
 

@@ -42,7 +42,7 @@ namespace Radiatori
 
                     for (int i = 0; i < radiatore.foto.Count; i++)
                     {
-                        this.AddImageToGrid(i, ref storage);
+                        this.AddImageToGrid(i, storage);
                     }
                 }
                 catch (Exception e)
@@ -137,7 +137,7 @@ namespace Radiatori
 		{
 		}
 
-        private void AddImageToGrid(int index, ref IsolatedStorageFile storage)
+        private void AddImageToGrid(int index, IsolatedStorageFile storage)
         {
             Image image = new Image()
             {
@@ -181,12 +181,12 @@ namespace Radiatori
                 condominio.eliminaFoto(value);
                 condominio.sync();
 
-                IList<View> lstViews = photoGridEntry.Children.ToList() as IList<View>;
+                IList<View> lstViews = photoGridEntry.Children.ToList();
 
                 photoGridEntry.Children.Remove(lstViews[index * 2 + 1]);
                 photoGridEntry.Children.Remove(lstViews[index * 2]);
 
-                lstViews = photoGridEntry.Children.ToList() as IList<View>;
+                lstViews = photoGridEntry.Children.ToList();
 
                 foreach(View child in lstViews.Where(child => Grid.GetRow(child) > index * 2 + 1))
                 {
@@ -267,7 +267,7 @@ namespace Radiatori
                 }
                 radiatore.foto.Add(fileName);
 
-                this.AddImageToGrid(radiatore.foto.Count - 1, ref storage);
+                this.AddImageToGrid(radiatore.foto.Count - 1, storage);
 
                 condominio.sync();
             }

@@ -20,7 +20,7 @@ namespace Radiatori
             this.appartamento = appartamento;
             this.radiatore = radiatore;
             this.nome = radiatore.nome;
-            this.Icon = (FileImageSource)ImageSource.FromFile("tb_icon_potenza.png");
+            this.Icon = "tb_icon_potenza.png";
 
 			InitializeComponent();
 			BindingContext = this;
@@ -313,19 +313,19 @@ namespace Radiatori
         private void setupCheckBox()
         {
             if (this.radiatore.accessoriInstallati)
-                accessoriInstallatiEntry.Image = (FileImageSource)ImageSource.FromFile("checkboxChecked.png");
+                accessoriInstallatiEntry.Image = "checkboxChecked.png";
             else
-                accessoriInstallatiEntry.Image = (FileImageSource)ImageSource.FromFile("checkboxUnchecked.png");
+                accessoriInstallatiEntry.Image = "checkboxUnchecked.png";
 
             if (this.radiatore.ripartitoreNo)
-                ripartitoreNoEntry.Image = (FileImageSource)ImageSource.FromFile("checkboxChecked.png");
+                ripartitoreNoEntry.Image = "checkboxChecked.png";
             else
-                ripartitoreNoEntry.Image = (FileImageSource)ImageSource.FromFile("checkboxUnchecked.png");
+                ripartitoreNoEntry.Image = "checkboxUnchecked.png";
 
             if (this.radiatore.ripartitorePresente)
-                ripartitorePresenteEntry.Image = (FileImageSource)ImageSource.FromFile("checkboxChecked.png");
+                ripartitorePresenteEntry.Image = "checkboxChecked.png";
             else
-                ripartitorePresenteEntry.Image = (FileImageSource)ImageSource.FromFile("checkboxUnchecked.png");
+                ripartitorePresenteEntry.Image = "checkboxUnchecked.png";
         }
     }
 }

@@ -21,7 +21,7 @@ namespace Radiatori
             this.appartamento = appartamento;
             this.radiatore = radiatore;
 
-            this.Icon = (FileImageSource)"tb_icon_ripartitore.png";
+            this.Icon = "tb_icon_ripartitore.png";
 
             InitializeComponent ();
 

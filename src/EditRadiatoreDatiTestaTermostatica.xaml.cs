@@ -18,7 +18,7 @@ namespace Radiatori
             this.appartamento = appartamento;
             this.radiatore = radiatore;
 
-            this.Icon = (FileImageSource)"tb_icon_testina_termostatica.png";
+            this.Icon = "tb_icon_testina_termostatica.png";
 
             InitializeComponent ();
 

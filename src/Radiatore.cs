@@ -158,10 +158,8 @@ namespace Radiatori
 
                 try
                 {
-                    string item = diametriTubazione(materialeTubazioneMandata)[0];
-                    diametroTubazioneMandata = item;
-                    item = diametriTubazione(materialeTubazioneRitorno)[0];
-                    diametroTubazioneRitorno  = item;
+                    diametroTubazioneMandata = diametriTubazione(materialeTubazioneMandata)[0];
+                    diametroTubazioneRitorno = diametriTubazione(materialeTubazioneRitorno)[0];
                     lunghezzaTubazioneMandata = condominio.metadata.lunghezzaTubazioneMandataRecente;
                     lunghezzaTubazioneRitorno = condominio.metadata.lunghezzaTubazioneRitornoRecente;
                 }
@@ -304,8 +302,7 @@ namespace Radiatori
             {
                 for (int i = 0; i < foto.Count; i++)
                 {
-                    string o = foto[i];
-                    condominio.eliminaFoto(o);
+                    condominio.eliminaFoto(foto[i]);
                 }
                 foto.Clear();
                 foto = null;

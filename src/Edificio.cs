@@ -52,14 +52,14 @@ public class Edificio : NamedObject
 	{
 		condominio.edifici.Remove(this);
 		this.eliminaFoto(condominio);
-		foreach (Appartamento appartemento in appartamenti)
+		foreach (Appartamento appartamento in appartamenti)
 		{
-			foreach (Radiatore radiatore in appartemento.radiatori)
+			foreach (Radiatore radiatore in appartamento.radiatori)
 			{
 				radiatore.foto.Clear();
 				radiatore.foto = null;
 			}
-			appartemento.radiatori.Clear();
+			appartamento.radiatori.Clear();
 		}
 		appartamenti.Clear();
 		condominio.sync();
@@ -93,16 +93,16 @@ public class Edificio : NamedObject
 
 	public void addPictures(List<string> pictures)
 	{
-		foreach (Appartamento appartemento in appartamenti)
+		foreach (Appartamento appartamento in appartamenti)
 		{
-			appartemento.addPictures(pictures);
+			appartamento.addPictures(pictures);
 		}
 	}
 	public void addPictures(List<string> pictures, Condominio.tipoEsportazione modalitaEsportazione)
 	{
-		foreach (Appartamento appartemento in appartamenti)
+		foreach (Appartamento appartamento in appartamenti)
 		{
-			appartemento.addPictures(pictures, modalitaEsportazione);
+			appartamento.addPictures(pictures, modalitaEsportazione);
 		}
 	}
 

@@ -93,9 +93,9 @@ namespace Radiatori
 
 		private async void deleteAppartamento()
 		{
-			string a = await DisplayActionSheet("Sei sicuro ?", "Annulla", "Elimina", null);
+			string action = await DisplayActionSheet("Sei sicuro ?", "Annulla", "Elimina", null);
 
-			if (a != null && a.Equals("Elimina"))
+			if (action != null && action.Equals("Elimina"))
 			{
 				appartamento.elimina(condominio, edificio);
 				await Navigation.PopAsync();
@@ -121,10 +121,10 @@ namespace Radiatori
 
 		private void nuovoRadiatore()
 		{
-			NuovoRadiatore c = new NuovoRadiatore(condominio, appartamento);
-			NavigationPage n = new NavigationPage(c);
-			c.parentNavigation = this.Navigation;
-			this.Navigation.PushModalAsync(n);
+			NuovoRadiatore pushViewController = new NuovoRadiatore(condominio, appartamento);
+			NavigationPage navi = new NavigationPage(pushViewController);
+			pushViewController.parentNavigation = this.Navigation;
+			this.Navigation.PushModalAsync(navi);
 		}
 
 
@@ -133,9 +133,9 @@ namespace Radiatori
 		{
 			Radiatore radiatore = (Radiatore)((MenuItem)sender).BindingContext;
 
-			string a = await DisplayActionSheet("Sei sicuro?", "Annulla", "Elimina", null);
+			string action = await DisplayActionSheet("Sei sicuro?", "Annulla", "Elimina", null);
 
-			if (a != null && a.Equals("Elimina"))
+			if (action != null && action.Equals("Elimina"))
 			{
 				radiatore.elimina(condominio, appartamento);
 			}

@@ -46,17 +46,17 @@ namespace Radiatori
 
 		void creaAppartamento()
 		{
-			NuovoAppartamento c = new NuovoAppartamento(condominio, edificio);
-			NavigationPage n = new NavigationPage(c);
-			c.parentNavigation = this.Navigation;
-			this.Navigation.PushModalAsync(n);
+			NuovoAppartamento pushViewController = new NuovoAppartamento(condominio, edificio);
+			NavigationPage navi = new NavigationPage(pushViewController);
+			pushViewController.parentNavigation = this.Navigation;
+			this.Navigation.PushModalAsync(navi);
 		}
 
 		private async void deleteEdificio()
 		{
-			string a = await DisplayActionSheet("Sei sicuro ?", "Annulla", "Elimina", null);
+			string action = await DisplayActionSheet("Sei sicuro ?", "Annulla", "Elimina", null);
 
-			if (a != null && a.Equals("Elimina"))
+			if (action != null && action.Equals("Elimina"))
 			{
 				edificio.elimina(condominio);
 				await Navigation.PopAsync();
@@ -72,18 +72,18 @@ namespace Radiatori
 			Appartamento appartamento = (Appartamento)e.SelectedItem;
 			((ListView)sender).SelectedItem = null;
 
-			EditAppartamento c = new EditAppartamento(condominio, edificio, appartamento);
-			c.condominio = condominio;
-			this.Navigation.PushAsync(c);
+			EditAppartamento editAppartamento = new EditAppartamento(condominio, edificio, appartamento);
+			editAppartamento.condominio = condominio;
+			this.Navigation.PushAsync(editAppartamento);
 		}
 
 		public async void OnDelete(object sender, EventArgs e)
 		{
 			Appartamento appartamento = (Appartamento)((MenuItem)sender).BindingContext;
 
-			string a = await DisplayActionSheet("Sei sicuro?", "Annulla", "Elimina", null);
+			string action = await DisplayActionSheet("Sei sicuro?", "Annulla", "Elimina", null);
 
-			if (a != null && a.Equals("Elimina"))
+			if (action != null && action.Equals("Elimina"))
 			{
 				appartamento.elimina(condominio, edificio);
 			}

@@ -173,7 +173,7 @@ namespace Radiatori
         String[] diametri = Radiatore.diametriTubazione ();
         if (radiatore.detentore.marca.codice != CodiceDescrizione.INVALID_CODE)
         {
-          // Ho selezionato una marca aada
+          // Ho selezionato una marca
           diametri = ECDati1501_Diametri.dati1501_diametri (radiatore.detentore.marca.codice).ToArray ();
         }
 

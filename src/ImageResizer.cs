@@ -35,8 +35,8 @@ namespace Radiatori
                 var options = new Android.Graphics.BitmapFactory.Options { InJustDecodeBounds = true };
                 Android.Graphics.BitmapFactory.DecodeByteArray(imageData, 0, imageData.Length, options);
                 int originalWidth = options.OutWidth;
-                int originalHeigth = options.OutHeight;
-                result = new Size(originalWidth, originalHeigth);
+                int originalHeight = options.OutHeight;
+                result = new Size(originalWidth, originalHeight);
             }
             catch (Exception exc)
             {

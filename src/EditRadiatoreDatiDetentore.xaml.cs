@@ -134,6 +134,7 @@ namespace Radiatori
       marcaDetentoreEntry.TextChanged -= DatiRadiatoreChanged;
       modelloDetentoreEntry.TextChanged -= DatiRadiatoreChanged;
       descrizioneDetentoreEntry.TextChanged -= DatiRadiatoreChanged;
+      diametroAttaccoDetentoreEntry.TextChanged -= DatiRadiatoreChanged;
       switch (modalitaOperativa)
       {
         case MarcaSerieModelloViewModel.ModalitaOperative.MarcaValvolaDetentore:
@@ -163,6 +164,7 @@ namespace Radiatori
       marcaDetentoreEntry.TextChanged += DatiRadiatoreChanged;
       modelloDetentoreEntry.TextChanged += DatiRadiatoreChanged;
       descrizioneDetentoreEntry.TextChanged += DatiRadiatoreChanged;
+      diametroAttaccoDetentoreEntry.TextChanged += DatiRadiatoreChanged;
 
     }
 

@@ -277,6 +277,7 @@ namespace Radiatori
 			marcaValvolaMandataEntry.TextChanged -= DatiRadiatoreChanged;
 			modelloValvolaMandataEntry.TextChanged -= DatiRadiatoreChanged;
 			descrizioneValvolaMandataEntry.TextChanged -= DatiRadiatoreChanged;
+			diametroAttaccoValvolaMandataEntry.TextChanged -= DatiRadiatoreChanged;
 
 			switch (modalitaOperativa) {
 			case MarcaSerieModelloViewModel.ModalitaOperative.MarcaValvolaMandata:
@@ -298,6 +299,8 @@ namespace Radiatori
 				descrizioneValvolaMandataEntry.Text = result.descrizione;
 				radiatore.valvolaMandata.diametroAttacco = result.extraData;
 				diametroAttaccoValvolaMandataEntry.Text = radiatore.valvolaMandata.diametroAttacco != null ? radiatore.valvolaMandata.diametroAttacco : "";
+				if (radiatore.detentoreBloccato)
+					radiatore.detentore.diametroAttacco = radiatore.valvolaMandata.diametroAttacco;
 				break;
 			}
 			
@@ -306,6 +309,7 @@ namespace Radiatori
 			marcaValvolaMandataEntry.TextChanged += DatiRadiatoreChanged;
 			modelloValvolaMandataEntry.TextChanged += DatiRadiatoreChanged;
 			descrizioneValvolaMandataEntry.TextChanged += DatiRadiatoreChanged;
+			diametroAttaccoValvolaMandataEntry.TextChanged += DatiRadiatoreChanged;
 		}
 
 		private void DatiRadiatoreChanged (object sender, TextChangedEventArgs e)

@@ -433,7 +433,7 @@ namespace Radiatori
 			addPictures(pics);
 			if(!pics.Contains(fileName))	
 			{ 
-				IsolatedStorageFile storage = IsolatedStorageFile.GetUserStoreForApplication();
+				using IsolatedStorageFile storage = IsolatedStorageFile.GetUserStoreForApplication();
 
 				try
 				{

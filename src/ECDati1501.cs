@@ -42,7 +42,7 @@ public class ECDati1501
 	{
 		try
 		{
-			var db = new ECLibrarySQLiteConnection();
+			using var db = new ECLibrarySQLiteConnection();
 			var args = new List<object>();
 
 			var tSQLConSingolaChiave = "SELECT * FROM [DATI1501]";

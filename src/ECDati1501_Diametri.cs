@@ -18,7 +18,7 @@ public class ECDati1501_Diametri
 	{
 		try
 		{
-			var db = new ECLibrarySQLiteConnection();
+			using var db = new ECLibrarySQLiteConnection();
 
 			var sql = "SELECT DISTINCT [Diametro] FROM [DATI1501]"
 				+ " INNER JOIN [PAGINE1500] ON [PAGINE1500].[Pagina]=[DATI1501].[Pagina]"

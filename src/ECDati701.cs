@@ -37,7 +37,7 @@ public class ECDati701
 	{
 		try
 		{
-			var db = new ECLibrarySQLiteConnection();
+			using var db = new ECLibrarySQLiteConnection();
 			return db.CreateCommand("SELECT * FROM [DATI701] WHERE [Pagina] = ? ORDER BY [Codice]", pagina).ExecuteQuery<ECDati701>();
 		}
 		catch (Exception e)

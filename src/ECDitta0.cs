@@ -38,7 +38,7 @@ public class ECDitta0
 	{
 		try
 		{
-			var db = new ECLibrarySQLiteConnection();
+			using var db = new ECLibrarySQLiteConnection();
 			var record = db.CreateCommand("SELECT * FROM [DITTE0] WHERE [Codice] = ? ORDER BY [Ditta]", codice).ExecuteQuery<ECDitta0>();
 			return record != null ? record[0] : null;
 		}
@@ -55,7 +55,7 @@ public class ECDitta0
 		{
 			try
 			{
-				var db = new ECLibrarySQLiteConnection();
+				using var db = new ECLibrarySQLiteConnection();
 				_ditte700 = db.CreateCommand("SELECT * FROM [DITTE0] WHERE [Codice] IN (SELECT DISTINCT [IDMarca] FROM [PAGINE700]) ORDER BY [Ditta];").ExecuteQuery<ECDitta0>();
 			}
 			catch (SQLiteException e)
@@ -72,7 +72,7 @@ public class ECDitta0
 		{
 			try
 			{
-				var db = new ECLibrarySQLiteConnection();
+				using var db = new ECLibrarySQLiteConnection();
 				_ditte1500 = db.CreateCommand("SELECT * FROM [DITTE0] WHERE [Codice] IN (SELECT DISTINCT [IDMarca] FROM [PAGINE1500]) ORDER BY [Ditta];").ExecuteQuery<ECDitta0>();
 			}
 			catch (SQLiteException e)
@@ -88,7 +88,7 @@ public class ECDitta0
 		{
 			try
 			{
-				var db = new ECLibrarySQLiteConnection();
+				using var db = new ECLibrarySQLiteConnection();
 				_ditte1500Regolabili = db.CreateCommand("SELECT * FROM [DITTE0] WHERE [Codice] IN (SELECT DISTINCT [IDMarca] FROM [PAGINE1500] WHERE Regolabile = 1) ORDER BY [Ditta];").ExecuteQuery<ECDitta0>();
 			}
 			catch (SQLiteException e)

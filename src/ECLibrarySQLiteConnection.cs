@@ -18,8 +18,8 @@ internal class ECLibrarySQLiteConnection : SQLiteConnection
 		string dbPath = Path.Combine(System.Environment.GetFolderPath(Environment.SpecialFolder.Personal), ECLibrarySQLiteConnection.DB_FILE_NAME);
 		if (!File.Exists(dbPath))
 		{
-			Stream stream = Android.App.Application.Context.Assets.Open(ECLibrarySQLiteConnection.DB_FILE_NAME);
-			FileStream fileStream = new FileStream(dbPath, FileMode.OpenOrCreate);
+			using Stream stream = Android.App.Application.Context.Assets.Open(ECLibrarySQLiteConnection.DB_FILE_NAME);
+			using FileStream fileStream = new FileStream(dbPath + ".tmp", FileMode.Create);
 			byte[] bytes = new byte[1024];
 			int count;
 			while ((count = stream.Read(bytes, 0, bytes.Length)) > 0)
@@ -29,6 +29,7 @@ internal class ECLibrarySQLiteConnection : SQLiteConnection
 			fileStream.Flush();
 			fileStream.Close();
 			stream.Close();
+			File.Move(dbPath + ".tmp", dbPath);
 		}
 		return dbPath;
 	}

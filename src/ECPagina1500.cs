@@ -29,7 +29,7 @@ public class ECPagina1500
 	{
 		try
 		{
-			var db = new ECLibrarySQLiteConnection();
+			using var db = new ECLibrarySQLiteConnection();
 			var args = new List<object>();
 
 			bool soloDaDati1501 = diametroAttacco != EnumUtils.UNSET || tipologia != EnumUtils.UNSET_INT || posizione != EnumUtils.UNSET_INT;

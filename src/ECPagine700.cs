@@ -22,7 +22,7 @@ public class ECPagine700
 	{
 		try
 		{
-			var db = new ECLibrarySQLiteConnection();
+			using var db = new ECLibrarySQLiteConnection();
 			return db.CreateCommand("SELECT * FROM [PAGINE700] WHERE [IDMarca] = ? ORDER BY [Pagina]", idMarca).ExecuteQuery<ECPagine700>();
 		}
 		catch (Exception e)

@@ -217,7 +217,7 @@ namespace Radiatori
                 fileName = currentDateMilliseconds + ext;
 
                 MemoryStream input = new MemoryStream();
-                file.GetStream().CopyTo(input);
+                using (Stream mediaStream = file.GetStream()) mediaStream.CopyTo(input);
 
                 byte[] datas = input.ToArray();
 

@@ -27,7 +27,7 @@ namespace Radiatori
                     var dir = new Java.IO.File(Xamarin.Forms.Forms.Context.CacheDir, "files");
                     var path = new Java.IO.File(dir, fileName).AbsolutePath;
                     dir.Mkdirs();
-                    var fileOut = System.IO.File.Create(path);
+                    using var fileOut = System.IO.File.Create(path);
                     fileStream.CopyTo(fileOut);
                     fileOut.Close();
                     builder.WithAttachment(path, fileContentType);

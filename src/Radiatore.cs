@@ -326,7 +326,7 @@ namespace Radiatori
                 r.foto = new List<string>();
             if (condominio.duplicaFotoRadiatore && foto != null)
             {
-                IsolatedStorageFile storage = IsolatedStorageFile.GetUserStoreForApplication();
+                using IsolatedStorageFile storage = IsolatedStorageFile.GetUserStoreForApplication();
                 for (int i = 0; i < foto.Count; i++)
                 {
                     if (!storage.FileExists(foto[i]))
@@ -446,9 +446,10 @@ namespace Radiatori
                 {
                     count = foto.Count;
                 }
+                using IsolatedStorageFile storage = IsolatedStorageFile.GetUserStoreForApplication();
                 for (int i = 0; i < count; i++)
                 {
-                    if (foto[i] != null && !pictures.Contains(foto[i]) && IsolatedStorageFile.GetUserStoreForApplication().FileExists(foto[i]))
+                    if (foto[i] != null && !pictures.Contains(foto[i]) && storage.FileExists(foto[i]))
                     {
                         pictures.Add(foto[i]);
                     }
@@ -461,9 +462,10 @@ namespace Radiatori
 
             if (foto != null && foto.Count > 0)
             {
+                using IsolatedStorageFile storage = IsolatedStorageFile.GetUserStoreForApplication();
                 for (int i = 0; i < foto.Count; i++)
                 {
-                    if (foto[i] != null && !pictures.Contains(foto[i]) && IsolatedStorageFile.GetUserStoreForApplication().FileExists(foto[i]))
+                    if (foto[i] != null && !pictures.Contains(foto[i]) && storage.FileExists(foto[i]))
                     {
                         pictures.Add(foto[i]);
                     }

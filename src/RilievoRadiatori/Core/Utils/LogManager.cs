@@ -17,7 +17,7 @@ namespace RilievoRadiatori.Core.Utils
           {
               int fileNr = 1;
 
-	            IsolatedStorageFile isoStore = IsolatedStorageFile.GetUserStoreForApplication();
+	            using IsolatedStorageFile isoStore = IsolatedStorageFile.GetUserStoreForApplication();
 
 	            if (isoStore != null)
 	            {
@@ -73,7 +73,7 @@ namespace RilievoRadiatori.Core.Utils
                     }
 
 
-                    IsolatedStorageFileStream isoStream = isoStore.OpenFile(fileName, FileMode.Append, FileAccess.Write);
+                    using IsolatedStorageFileStream isoStream = isoStore.OpenFile(fileName, FileMode.Append, FileAccess.Write);
 	                 
                     if (isoStream != null)
 	                {
